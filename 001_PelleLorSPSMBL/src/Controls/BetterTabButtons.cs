@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace PelleLor.SPS.MBL.Controls
+{
+    /// <summary>
+    /// Adds nothing to StackLayout. It exists only as a separate type.
+    /// </summary>
+    public class BetterTabButtons : StackLayout
+    {
+        public BetterTabButtons()
+        {
+
+        }
+    }
+}

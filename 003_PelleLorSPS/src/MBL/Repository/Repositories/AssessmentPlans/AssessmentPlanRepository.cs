@@ -1,0 +1,17 @@
+using PelleLor.SPS.MBL.Repository.Entities;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
+using Realms;
+
+namespace PelleLor.SPS.MBL.Repository.Repositories.AssessmentPlans
+{
+    /// <summary>
+    /// Reuses the generic operations, with the same shared context and user id.
+    /// </summary>
+    public class AssessmentPlanRepository : Repository, IAssessmentPlanRepository
+    {
+        // Constructor.
+        public AssessmentPlanRepository()
+        {
+        }
+    }
+}
