@@ -8,6 +8,18 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
         PopAsync,
         PopToDestinationAsync,
         PopToRootAsync,
-        PushAsync
+        PushAsync,
+        // The names App.NavigatePage branches on, and the names its callers pass.
+        CurrentPage = PopAsync,
+        Destination = PopToDestinationAsync,
+        PushPage = PushAsync,
+        TopPage,
+        NavigationSetPage = TopPage,
+        NavigationPush = PushPage,
+        NavigationReplace = Destination,
+        Push = PushPage,
+        Forward = PushPage,
+        PopToRoot = Destination,
+        PopModal = CurrentPage
     }
 }

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Realms;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
@@ -98,6 +99,29 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
             // The constructor is chosen by the runtime types of param, and the call throws when
             // none matches.
             return Activator.CreateInstance(type, param);
+        }
+        #endregion
+
+        #region Url
+        /// <summary>
+        /// The pairs as a query string with its leading "?", each repeated key kept, e.g.
+        /// "?listPlanId=a&amp;listPlanId=b"; an empty list gives an empty string.
+        /// </summary>
+        /// <param name="items">Keys and values in order</param>
+        /// <param name="urlEncode">Escape the values for a URL</param>
+        public static string ToQueryString(this List<KeyValuePair<string, string>> items, bool urlEncode = false)
+        {
+            if (items == null || items.Count == 0)
+                return string.Empty;
+            return "?" + string.Join("&", items.Select(x => x.Key + "=" + (urlEncode ? Uri.EscapeDataString(x.Value ?? string.Empty) : x.Value)));
+        }
+
+        /// <summary>
+        /// The URL without its query string and fragment.
+        /// </summary>
+        public static string ToPlainUrl(this string url)
+        {
+            return url?.Split('?', '#')[0];
         }
         #endregion
 

@@ -7,10 +7,10 @@ namespace PelleLor.SPS.MBL.XamarinFramework.RestServices
     /// </summary>
     public enum HttpMethods
     {
-        GET,
-        POST,
-        PUT,
-        DELETE
+        Get,
+        Post,
+        Put,
+        Delete
     }
 
     /// <summary>
