@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
@@ -103,12 +104,12 @@ namespace Realms
         public void Remove(RealmObject obj)
         {
             if (obj == null) throw new ArgumentNullException(nameof(obj));
-            lock (S) { S.CheckWrite(); S.Delete(obj); }
+            lock (S) { S.CheckWrite(); S.Delete(obj.GetType(), obj); }
         }
 
         public void RemoveAll<T>() where T : RealmObject
         {
-            lock (S) { S.CheckWrite(); S.Rows(typeof(T)).Clear(); }
+            lock (S) { S.CheckWrite(); S.Delete(typeof(T), S.Rows(typeof(T)).ToArray()); }
         }
 
         /// <summary>Closes this instance; the store is dropped (unsaved changes with it) when its last instance closes.</summary>
@@ -158,6 +159,7 @@ namespace Realms
         internal string Saved;
         private ulong _version;
         private Dictionary<Type, List<RealmObject>> _tables = new Dictionary<Type, List<RealmObject>>();
+        private readonly List<RealmObject> _removed = new List<RealmObject>();
 
         internal Store(RealmConfigurationBase config)
         {
@@ -205,10 +207,11 @@ namespace Realms
             return target;
         }
 
-        internal void Delete(RealmObject obj)
+        internal void Delete(Type type, params RealmObject[] objects)
         {
-            var key = Entity.Of(obj.GetType()).Key;
-            Rows(obj.GetType()).Remove(key == null ? obj : Find(obj.GetType(), key.GetValue(obj)));
+            var key = Entity.Of(type).Key;
+            foreach (var stored in objects.Select(o => key == null ? o : Find(type, key.GetValue(o))))
+                if (Rows(type).Remove(stored)) _removed.Add(stored);
         }
 
         internal void Save()
@@ -216,6 +219,7 @@ namespace Realms
             var text = Serialize();
             File.WriteAllText(Path, text);
             Saved = text;
+            _removed.Clear();
         }
 
         private string Serialize()
@@ -229,14 +233,15 @@ namespace Realms
             return new JObject { ["SchemaVersion"] = _version, ["Objects"] = objects }.ToString(Formatting.None);
         }
 
-        /// <summary>Replaces the contents with the saved text; objects still stored under a saved key are refilled in place.</summary>
+        /// <summary>Replaces the contents with the saved text; objects stored or removed since under a saved key are refilled in place.</summary>
         internal void Load(string text)
         {
             JObject root;
             using (var reader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None })
                 root = JObject.Load(reader);
             _version = (ulong)root["SchemaVersion"];
-            var before = _tables;
+            var before = _tables.Values.SelectMany(rows => rows).Concat(_removed).ToLookup(o => (o.GetType(), Entity.Of(o.GetType()).KeyText(o)));
+            _removed.Clear();
             _tables = new Dictionary<Type, List<RealmObject>>();
             var links = new List<Action>();
             foreach (var table in ((JObject)root["Objects"]).Properties())
@@ -244,12 +249,10 @@ namespace Realms
                 var type = RealmSchema.Resolve(table.Name);
                 if (type == null) continue;
                 var entity = Entity.Of(type);
-                before.TryGetValue(type, out var old);
                 foreach (JObject row in table.Value)
                 {
-                    var key = entity.Key == null ? null : row[entity.Key.Name]?.ToObject(entity.Key.PropertyType);
-                    var obj = (key == null ? null : old?.FirstOrDefault(o => Entity.SameKey(entity.Key.GetValue(o), key)))
-                              ?? (RealmObject)Activator.CreateInstance(type, true);
+                    var key = entity.Key == null ? null : row[entity.Key.Name]?.ToObject<string>()?.ToUpperInvariant();
+                    var obj = (key == null ? null : before[(type, key)].FirstOrDefault()) ?? (RealmObject)Activator.CreateInstance(type, true);
                     foreach (var p in entity.Values)
                         if (row[p.Name] != null) p.SetValue(obj, row[p.Name].ToObject(p.PropertyType));
                     foreach (var p in entity.Links)
@@ -284,6 +287,8 @@ namespace Realms
 
         /// <summary>String keys match ignoring case, as the callers compare ids.</summary>
         internal static bool SameKey(object a, object b) => a is string s ? string.Equals(s, b as string, StringComparison.OrdinalIgnoreCase) : Equals(a, b);
+
+        internal string KeyText(RealmObject obj) => Key == null ? null : Convert.ToString(Key.GetValue(obj), CultureInfo.InvariantCulture)?.ToUpperInvariant();
 
         internal JObject ToJson(RealmObject obj)
         {

@@ -5,7 +5,6 @@ using System.Linq;
 using Realms;
 
 using PelleLor.SPS.MBL.XamarinFramework.Repositories;
-using PelleLor.SPS.MBL.XamarinFramework.Parsers;
 using System.Reflection;
 
 namespace PelleLor.SPS.MBL.Repository.Entities

@@ -1,3 +1,5 @@
+using System;
+using System.Linq.Expressions;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using Realms;
@@ -12,6 +14,12 @@ namespace PelleLor.SPS.MBL.Repository.Repositories.AssessmentPlans
         // Constructor.
         public AssessmentPlanRepository()
         {
+        }
+
+        // Plans only, so callers can pass an untyped lambda; returns null when none match.
+        public AssessmentPlan FindBy(Expression<Func<AssessmentPlan, bool>> filter)
+        {
+            return FindBy<AssessmentPlan>(filter);
         }
     }
 }

@@ -1,7 +1,6 @@
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.Entities.Maintenance;
 using PelleLor.SPS.Repository.Entities.Maintenance;
-using PelleLor.SPS.Repository.Entities.Organization;
 using Realms;
 using System.Collections.Generic;
 
