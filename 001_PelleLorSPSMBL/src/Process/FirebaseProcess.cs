@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using PelleLor.SPS.MBL.Managers;
 using PelleLor.SPS.MBL.XamarinFramework.Entities;
 using PelleLor.SPS.MBL.XamarinFramework.RestServices;
-using PelleLor.SPS.MBL.XamarinFramework.Services;
 
 namespace PelleLor.SPS.MBL.Process
 {
@@ -29,7 +28,7 @@ namespace PelleLor.SPS.MBL.Process
                 IHttpClientResponse<Guid> firebaseRegistration = await apiExecutor.ExecuteRequest<Guid>(HttpMethods.Post,
                "https://assessment-api.example/sps/api/Firebase/Register", firebaseTokenWeb);
 
-                if (firebaseRegistration.StatusCode == 200)
+                if ((int)firebaseRegistration.StatusCode == 200)
                 {
                     serverGuid = firebaseRegistration.Data;
                 }

@@ -4,9 +4,7 @@ using PelleLor.SPS.MBL.Business.SyncMaintenanceLists;
 using PelleLor.SPS.MBL.Managers;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Views.Shared;
-using PelleLor.SPS.MBL.XamarinFramework.Entities.Maintenance;
 using PelleLor.SPS.MBL.XamarinFramework.RestServices;
-using PelleLor.SPS.MBL.XamarinFramework.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +44,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<KeyValuePair<DateTime?, int>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetLastModifiedDateAndStatusByScheduleId" + qString);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
             {
                 result = response.Data;
             }
@@ -114,7 +112,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<int>(HttpMethods.Post, "https://assessment-api.example/sps/api/Synchronization/SyncAssessment", assessmentPlan);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
             {
                 result = response.Data;
             }
@@ -138,7 +136,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<int>(HttpMethods.Post, "https://assessment-api.example/sps/api/Synchronization/SyncAssessmentHalfway", assessmentPlan);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
             {
                 result = response.Data;
             }
@@ -174,7 +172,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/" + url + qString);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -193,7 +191,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetAssessmentMaintenanceListsForMobile" + qString);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -212,7 +210,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetMyPendingAssessments" + qString);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -229,7 +227,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetMyPendingAssessmentByPlanId" + qString);
 
-            if (response.StatusCode == 200)
+            if ((int)response.StatusCode == 200)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");

@@ -22,11 +22,11 @@ namespace PelleLor.SPS.MBL.Process
 
             // 404 means the account was not found and is raised as RecordNotFoundException so the
             // UI can show its message; any other non-200 is a general failure.
-            if (forgotPasswordPost.StatusCode == 404)
+            if ((int)forgotPasswordPost.StatusCode == 404)
             {
                 throw new RecordNotFoundException();
             }
-            else if (forgotPasswordPost.StatusCode != 200)
+            else if ((int)forgotPasswordPost.StatusCode != 200)
             {
                 throw new Exception($"UserControllerProcess - ForgotPasswordAsync: {forgotPasswordPost.Description}");
             }
@@ -45,7 +45,7 @@ namespace PelleLor.SPS.MBL.Process
             IHttpClientResponse<XamarinFramework.Entities.AuthResult> AuthorizationResult = await apiExecutor.ExecuteRequest<XamarinFramework.Entities.AuthResult>(HttpMethods.Post,
                 "https://assessment-api.example/sps/api/Account/ChangeUserPassword", userModel);
 
-            if (AuthorizationResult.StatusCode == 200)
+            if ((int)AuthorizationResult.StatusCode == 200)
             {
                 authResult = new AuthResultViewModel()
                 {

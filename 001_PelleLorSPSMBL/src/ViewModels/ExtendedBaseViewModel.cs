@@ -2,7 +2,6 @@ using PelleLor.SPS.MBL.Views.Shared;
 using MvvmHelpers;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
-using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -87,7 +86,7 @@ namespace PelleLor.SPS.MBL.ViewModels
             }
             catch (Exception exc)
             {
-                await DialogBox.AlertAsync("Error", "Failed to open assessment in browser, please retry.\n\nIf this error persists, please report to system administrator.", exc);
+                await DialogBox.AlertAsync("Error", "Failed to open the page, please retry.\n\nIf this error persists, please report to system administrator.", exc);
             }
         }
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.UnitOfWork;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentClauseImages
 {

@@ -1,8 +1,6 @@
 using System;
 
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
-using PelleLor.SPS.MBL.Repository.AssessmentClauses;
-using PelleLor.SPS.MBL.Repository.Assessments;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentClauses
 {

@@ -6,6 +6,7 @@ using PelleLor.SPS.MBL.Repository.UnitOfWork;
 using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.XamarinFramework.Repositories;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
 {

@@ -6,6 +6,7 @@ using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Business.AssessmentSchedules;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentLocations
 {
@@ -39,10 +40,10 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
 
                 // Completion is refused while any criteria is still Pending. With no criteria at
                 // all, this check passes and the location is completed.
-                if (location.AssessmentCriteria.Any(x => x.Status == (int)AssessmentStatus.Pending))
+                if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(location.Id, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.Draft))
                     throw new InvalidOperationException("Unable to complete assessment as there are criterias pending assessment.");
 
-                location.Status = (int)AssessmentStatus.Completed;
+                location.Status = (int)AssessmentLocationStatus.Completed;
                 _unitOfWork.Commit();
             }
         }
@@ -82,14 +83,14 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                     Criteria_IsDocumentReview = c.IsDocumentReview,
                     Criteria_Title = c.Title,
                     Criteria_Order = c.Order,
-                    Status = (int)AssessmentStatus.Pending,
+                    Status = (int)AssessmentCriteriaStatus.Draft,
                     AssessmentPlan_Id = schedule.AssessmentPlan_Id,
                 }
             );
             
             assessmentLocation.AssessmentPlan_Id = schedule.AssessmentPlan_Id;
             assessmentLocation.AssessmentCriteria = assessmentCriteria.ToList();
-            assessmentLocation.Status = (int)AssessmentStatus.Pending;
+            assessmentLocation.Status = (int)AssessmentLocationStatus.Pending;
 
             assessmentLocation.Location_Title = spsLocation.Title;
             assessmentLocation.Location_PierNo = spsLocation.PierNo;
@@ -137,23 +138,23 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                     });
                 });
 
-                assessmentLocation.Status = (int)AssessmentStatus.Deactivated;
+                assessmentLocation.Status = (int)AssessmentLocationStatus.Cancelled;
 
-                // Children are always set to Changed rather than Deactivated, while their
-                // samplings, clauses and images are set to Deactivated. The loops iterate over
+                // Criteria, samplings and clauses are set to Cancelled and images to Deleted, so
+                // the lists leave them out. The loops iterate over
                 // ToList() copies.
                 assessmentLocation.AssessmentCriteria.ToList().ForEach(a =>
                     {
-                        a.Status = (int)AssessmentStatus.Changed;
+                        a.Status = (int)AssessmentCriteriaStatus.Cancelled;
                         a.AssessmentSampling.ToList().ForEach(b =>
                         {
-                            b.Status = (int)AssessmentStatus.Deactivated;
+                            b.Status = (int)AssessmentSamplingStatus.Cancelled;
                             b.AssessmentClause.ToList().ForEach(c =>
                                 {
-                                    c.Status = (int)AssessmentStatus.Deactivated;
+                                    c.Status = (int)AssessmentClauseStatus.Cancelled;
 
                                     c.AssessmentClauseImage.ToList().ForEach(d => {
-                                        d.Status = (int)AssessmentStatus.Deactivated;
+                                        d.Status = (int)AssessmentClauseImageStatus.Deleted;
                                     });
                                 });
                         });
@@ -251,15 +252,15 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                 // status is recomputed as Pending if at least one criteria for this location is
                 // still Pending, and Completed otherwise. A location with no criteria becomes
                 // Completed.
-                if (location.Status != (int)AssessmentStatus.Deactivated)
+                if (location.Status != (int)AssessmentLocationStatus.Cancelled)
                 {
-                    if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(locationId, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentStatus.Pending))
+                    if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(locationId, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.Draft))
                     {
-                        location.Status = (int)AssessmentStatus.Pending;
+                        location.Status = (int)AssessmentLocationStatus.Pending;
                     }
                     else
                     {
-                        location.Status = (int)AssessmentStatus.Completed;
+                        location.Status = (int)AssessmentLocationStatus.Completed;
                     }
 
                     _unitOfWork.Commit();

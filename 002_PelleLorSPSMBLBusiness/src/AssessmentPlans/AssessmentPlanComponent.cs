@@ -6,6 +6,7 @@ using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.Repositories.AssessmentPlans;
 using PelleLor.SPS.MBL.Repository.UnitOfWork;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentPlans
 {
@@ -29,7 +30,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
                 var schedule = new AssessmentSchedule
                 {
                     AssessmentPlan_Id = plan.Id,
-                    Status = (int) AssessmentStatus.Draft,
+                    Status = (int) AssessmentScheduleStatus.Pending,
                 };
 
                 _unitOfWork.Repository.Add(schedule);
@@ -50,7 +51,8 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             {
                 // Details are loaded first so the whole tree of schedules, locations, criteria,
                 // samplings, clauses and images is in hand before anything is removed.
-                var plan = GetAssessmentPlanDetailsById(id);
+                var plan = _unitOfWork.Repository.FindBy<AssessmentPlan>(id);
+                LoadAssessmentDetails(plan);
 
                 // Removal runs from the deepest level upward: images, inspections and references
                 // go before their clause, clauses before sampling, and so on up to the plan, so no
@@ -218,7 +220,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             {
                 // Only plans with the PendingUpload status are picked, each with its full details
                 // loaded in its own transaction.
-                var pending  = _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int)AssessmentStatus.PendingUpload);
+                var pending  = _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int)AssessmentPlanStatus.PendingUpload);
 
                 if (pending != null && pending.Count() > 0)
                 {
@@ -249,7 +251,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             {
                 var plan = _unitOfWork.AssessmentPlanRepository.FindBy(a => a.Id.Equals(assessmentPlanId, StringComparison.OrdinalIgnoreCase));
                 // The status change is written by the commit below.
-                plan.Status = (int) AssessmentStatus.PendingUpload;
+                plan.Status = (int) AssessmentPlanStatus.PendingUpload;
 
                 _unitOfWork.Commit();
             }
@@ -260,7 +262,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             using (_unitOfWork.DbTransaction)
             {
                 var plan = _unitOfWork.AssessmentPlanRepository.FindBy(a => a.Id.Equals(assessmentPlanId, StringComparison.OrdinalIgnoreCase));
-                plan.Status = (int)AssessmentStatus.Removed;
+                plan.Status = (int)AssessmentPlanStatus.Removed;
                 _unitOfWork.Commit();
             }
         }
@@ -276,7 +278,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
         {
             // Both Pending and PendingUpload count as pending here. Only the plan rows are
             // returned, without their details.
-            return _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int) AssessmentStatus.Pending || x.Status == (int) AssessmentStatus.PendingUpload);
+            return _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int) AssessmentPlanStatus.PendingAssessment || x.Status == (int) AssessmentPlanStatus.PendingUpload);
         }
     }
 }

@@ -6,6 +6,7 @@ using PelleLor.SPS.MBL.Business.AssessmentSchedules;
 using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.Repository.Entities.Maintenance;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.Business.MaintenanceLists
 {
@@ -49,7 +50,7 @@ namespace PelleLor.SPS.MBL.Business.MaintenanceLists
 
             // Completed assessment locations do not hold their location, so those locations become
             // free to pick again.
-            IEnumerable<AssessmentLocation> notCompletedLocations = _unitOfWork.Repository.Get<AssessmentLocation>(x => x.AssessmentSchedule_Id.Equals(assessmentScheduleId, System.StringComparison.OrdinalIgnoreCase) && x.Status != (int)Global.EnumAssessmentLocationStatus.COMPLETE);
+            IEnumerable<AssessmentLocation> notCompletedLocations = _unitOfWork.Repository.Get<AssessmentLocation>(x => x.AssessmentSchedule_Id.Equals(assessmentScheduleId, System.StringComparison.OrdinalIgnoreCase) && x.Status != (int)AssessmentLocationStatus.Completed);
 
             IEnumerable<string> listSelectedALocationId = notCompletedLocations.Select(x=>x.Location_Id);
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using PelleLor.SPS.MBL.Repository.Contexts;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.UnitOfWork;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using AssessmentClause = PelleLor.SPS.MBL.Repository.Entities.AssessmentClause;
 
 namespace PelleLor.SPS.MBL.ViewModels.Assessment
 {
@@ -96,6 +97,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 .Select(x => ConvertToModelSingle(documentStoragePath, x))
                 .OrderBy(x => x.Clause_Order)
                 .ToList());
+            OnPropertyChanged(nameof(AssessmentClauses));
         }
 
         /// <summary>

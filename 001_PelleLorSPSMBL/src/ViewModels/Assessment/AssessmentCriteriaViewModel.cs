@@ -8,7 +8,6 @@ using PelleLor.SPS.MBL.Views.Shared;
 using PelleLor.SPS.MBL.Business.AssessmentCriterias;
 using PelleLor.SPS.MBL.Models.Assessments;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
-using PelleLor.SPS.MBL.XamarinFramework.Converters;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Business.AssessmentLocations;
@@ -104,7 +103,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             // Uses a page size of 99, so a location with up to 99 criteria loads in one page and
             // load-more never fires.
             PagingHelper<CriteriaModel> pagedCriterias = _assessmentCriteriaComponent.GetPagedCriterias(this._currentPage, 99, this._assessmentLocationId)
-                .MapTo<AssessmentCriteria, CriteriaModel>(asMapping: true);
+                .MapTo<AssessmentCriteria, CriteriaModel>(deserializeUTC: true);
             IList<CriteriaModel> lstCriterias = pagedCriterias.Results;
             this._pageCount = pagedCriterias.PageCount;
             
@@ -119,7 +118,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         {
             this._currentPage++;
             PagingHelper<CriteriaModel> pagedCriterias = _assessmentCriteriaComponent.GetPagedCriterias(this._currentPage, 99, this._assessmentLocationId)
-                .MapTo<AssessmentCriteria, CriteriaModel>(asMapping: true);
+                .MapTo<AssessmentCriteria, CriteriaModel>(deserializeUTC: true);
             this._pageCount = pagedCriterias.PageCount;
             if (pagedCriterias.Results != null)
             {

@@ -2,8 +2,6 @@ using PelleLor.SPS.MBL.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Entities.Extra;
 using PelleLor.SPS.MBL.XamarinFramework.Entities.Extra.Interfaces;
-using PelleLor.SPS.MBL.XamarinFramework.ViewModels;
-using Plugin.FirebasePushNotification;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -6,23 +6,16 @@ using System.Windows.Input;
 using PelleLor.SPS.MBL.Business.AssessmentLocations;
 using PelleLor.SPS.MBL.Business.AssessmentPlans;
 using PelleLor.SPS.MBL.Business.SyncAssessments;
-using PelleLor.SPS.MBL.Enums;
-using PelleLor.SPS.MBL.Extensions;
 using PelleLor.SPS.MBL.Process;
 using PelleLor.SPS.MBL.Repository.Entities;
-using PelleLor.SPS.MBL.Repository.Queries;
-using PelleLor.SPS.MBL.XamarinFramework.Applications.Interface;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.Views.Shared;
 using PelleLor.SPS.MBL.Helpers;
 using PelleLor.SPS.MBL.Views.AssessmentPlan;
-using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Acr.UserDialogs;
-using Plugin.Media;
-using PelleLor.SPS.MBL.XamarinFramework.Resources;
 using PelleLor.SPS.MBL.Views;
 using Rg.Plugins.Popup.Extensions;
 
@@ -250,7 +243,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     // result as && here.
                     if (!hasPending & hasCompletedLocation)
                     {
-                        if (!await ProjectHelper.CheckNetwork(silent: false))
+                        if (!await ProjectHelper.CheckNetwork(showAlert: true))
                         {
                             // Marking the plan for later upload comes before the alert and the
                             // return to the root page, so the plan keeps that status even if the

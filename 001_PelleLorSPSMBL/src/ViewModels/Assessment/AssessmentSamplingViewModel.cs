@@ -9,14 +9,12 @@ using PelleLor.SPS.MBL.Business.AssessmentCriterias;
 using PelleLor.SPS.MBL.Business.AssessmentSamplings;
 using PelleLor.SPS.MBL.Models.Assessments;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
-using PelleLor.SPS.MBL.XamarinFramework.Converters;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Views.Shared;
 using Rg.Plugins.Popup.Extensions;
 using PelleLor.SPS.MBL.Views.AssessmentPlan;
 using Xamarin.Forms;
-using PelleLor.SPS.MBL.Models.Tasks;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
 
 namespace PelleLor.SPS.MBL.ViewModels.Assessment
@@ -85,7 +83,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     try
                     {
                         SamplingModel  model = sender as SamplingModel;
-                        await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.Forward, typeof(AssessmentClause), PlanId,ProcessId,TaskId,ScheduleId, model.Id, _assessmentLocationTitle);
+                        await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.Forward, typeof(Views.AssessmentPlan.AssessmentClause), PlanId,ProcessId,TaskId,ScheduleId, model.Id, _assessmentLocationTitle);
                     }
                     catch (Exception ex)
                     {
@@ -200,7 +198,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         {
             this._currentPage = 1;
             PagingHelper<SamplingModel> pagedCriterias = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, 10, _assessmentCriteriaId)
-                .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(asMapping: true);
+                .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(deserializeUTC: true);
             IList<SamplingModel> lstCriterias = pagedCriterias.Results;
             this._pageCount = pagedCriterias.PageCount;
             // Written to the field, not the TotalRows property, so no change notification is
@@ -219,7 +217,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         {
             this._currentPage++;
             PagingHelper<SamplingModel> pagedCriterias = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, 10, _assessmentCriteriaId)
-                .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(asMapping: true);
+                .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(deserializeUTC: true);
             this._pageCount = pagedCriterias.PageCount;
             // Page and row counts are taken from the newest response, so rows added elsewhere
             // change when further loading stops.
@@ -260,7 +258,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         private void UpdateCriteriaInfo()
         {
             CriteriaModel criteria = _assessmentCriteriaComponent.GetAssessmentCriteriaId(_assessmentCriteriaId)
-                                                                 .MapTo<Repository.Entities.AssessmentCriteria, CriteriaModel>(asMapping: true);
+                                                                 .MapTo<Repository.Entities.AssessmentCriteria, CriteriaModel>(deserializeUTC: true);
             this.CriteriaTitle = criteria.Criteria_Title;
             this.CriteriaPercentage = criteria.Percentage;
             this.CriteriaStatusString = criteria.StatusString;

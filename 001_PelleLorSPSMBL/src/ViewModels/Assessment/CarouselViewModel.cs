@@ -1,6 +1,5 @@
 using PelleLor.SPS.MBL.Business.AssessmentClauseImages;
 using PelleLor.SPS.MBL.Repository.Entities;
-using PelleLor.SPS.MBL.XamarinFramework.Applications.Interface;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using System;
@@ -9,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using PelleLor.SPS.MBL.XamarinFramework.Resources;
 using Xamarin.Forms;
 using MvvmHelpers;
 using PelleLor.SPS.MBL.Views.Shared;

@@ -721,7 +721,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
         private async void Close(object sender)
         {
-            await ((App.MasterDetail.Detail) as INavigation).PopAsync();
+            await App.MasterDetail.Detail.Navigation.PopAsync();
         }
 
         private void CheckIfNoSelectedImage()

@@ -124,7 +124,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 // Blocks the constructor on the web call through Task.Run. An HttpRequestException
                 // is rethrown so the caller can handle lost connectivity, while any other error
                 // only shows an alert and leaves the page partly filled.
-                var webResult = Task.Run(async () => { return await _syncProcess.GetWebLastModifiedDateAndStatusByScheduleId(pendingTask.AssessmentSchedule_Id.ToString()); }).Result;
+                var webResult = Task.Run(async () => { return await _syncProcess.GetWebLastModifiedDateAndStatusByScheduleId(pendingTask.AssessmentSchedule_Id.ToString()); }).GetAwaiter().GetResult();
                 _webLastModifiedDate = webResult.Key;
                 _webStatus = webResult.Value;
             }

@@ -8,7 +8,6 @@ using PelleLor.SPS.MBL.Behaviors;
 
 namespace PelleLor.SPS.MBL.Views.AssessmentPlan
 {
-    [XamlFilePath("Views\\AssessmentPlan\\AssessmentCriteriaListing.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AssessmentCriteriaListing : ContentPage
     {

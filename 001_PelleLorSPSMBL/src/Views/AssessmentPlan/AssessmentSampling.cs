@@ -1,7 +1,5 @@
 using PelleLor.SPS.MBL.ViewModels.Assessment;
 using PelleLor.SPS.MBL.Models.Assessments;
-using PelleLor.SPS.MBL.Services.User;
-using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

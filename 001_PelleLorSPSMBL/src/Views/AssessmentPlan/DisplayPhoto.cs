@@ -1,9 +1,4 @@
-using CarouselView.FormsPlugin.Abstractions;
-using FFImageLoading.Forms;
-using PelleLor.SPS.MBL.Models.AssessmentPlan;
 using PelleLor.SPS.MBL.Repository;
-using PelleLor.SPS.MBL.ViewModels.AssessmentPlan;
-using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using PelleLor.SPS.MBL.ViewModels.Assessment;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

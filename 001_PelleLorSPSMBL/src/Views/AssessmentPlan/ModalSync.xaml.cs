@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
 using PelleLor.SPS.MBL.Models.PendingTasks;
 using PelleLor.SPS.MBL.ViewModels.Assessment;
 using PelleLor.SPS.MBL.Helpers;

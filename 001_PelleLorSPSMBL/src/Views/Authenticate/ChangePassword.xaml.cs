@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
-using PelleLor.SPS.MBL.XamarinFramework.Extends;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
 using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.Process;

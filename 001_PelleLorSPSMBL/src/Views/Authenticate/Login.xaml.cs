@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using PelleLor.SPS.MBL.Business;
 using PelleLor.SPS.MBL.Controls;
 using PelleLor.SPS.MBL.Process;
-using PelleLor.SPS.MBL.Repositories;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.ViewModels;
 using PelleLor.SPS.MBL.XamarinFramework.Controls;
@@ -54,7 +53,7 @@ namespace PelleLor.SPS.MBL.Views.Authenticate
         /// <param name="sender"></param>
         /// <param name="e"></param>
         /// <returns></returns>
-        public async Task OnLoginButtonClicked(object sender, EventArgs e)
+        public async void OnLoginButtonClicked(object sender, EventArgs e)
         {
             try
             {
@@ -114,7 +113,7 @@ namespace PelleLor.SPS.MBL.Views.Authenticate
         /// <param name="sender"></param>
         /// <param name="e"></param>
         /// <returns></returns>
-        public async Task OnForgetPwdClicked(object sender, EventArgs e)
+        public async void OnForgetPwdClicked(object sender, EventArgs e)
         {
             try
             {

@@ -4,7 +4,6 @@ using UserDialogs = Acr.UserDialogs.UserDialogs;
 using PelleLor.SPS.MBL.ViewModels;
 using PelleLor.SPS.MBL.Views.Shared;
 using PelleLor.SPS.MBL.Views.AssessmentPlan;
-using PelleLor.SPS.MBL.Views.SpMoniPack1V1;
 
 namespace PelleLor.SPS.MBL.Views.PendingTasks
 { 
