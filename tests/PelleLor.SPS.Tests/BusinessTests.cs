@@ -160,6 +160,7 @@ namespace PelleLor.SPS.Tests
             Assert.Equal(new[] { "N1", "N2" }, new EmailNotifierComponent(_uow).GetTORTELIOObserverNotifier().Select(x => x.Id).OrderBy(x => x));
             Assert.Equal(PlanId, new AssessmentPlanComponent(_uow).GetAllPendingAssessments().Single().Id);
             NewLocation();
+            SpsDevice.Phone.Init(_folder);
 
             await sync.ReplaceAssessments(Assessment("second", "N2"), PlanId);
 
