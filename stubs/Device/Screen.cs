@@ -144,6 +144,9 @@ namespace SpsDevice
                     if (busy.IsRunning)
                         Add(row, "busy", "...");
                     break;
+                case PelleLor.SPS.MBL.Controls.LocalPDFReader pdf:
+                    Add(row, "document", pdf.Path + (File.Exists(pdf.Path) ? "" : " (no such file)"));
+                    break;
                 case ListView list when row == null:
                     WalkList(list);
                     break;
