@@ -140,6 +140,12 @@ namespace SpsApi
             }
         }
 
+        /// <summary>The user a push token is registered for, else null.</summary>
+        public string UserOfPushToken(string pushToken)
+        {
+            lock (_lock) return _pushTokens.TryGetValue(pushToken, out var push) ? push.UserId : null;
+        }
+
         /// <summary>Gives the user with this email a reset token; false when no user has it.</summary>
         public bool ForgotPassword(string email)
         {

@@ -94,8 +94,7 @@ namespace PelleLor.SPS.MBL.Views.Shared
 				ICredential credential = DependencyService.Get<ICredential>();
 				TokenResponse loginResult = credential.GetAccountInfo();
 				FirebaseToken = credential.GetFirebaseToken();
-				if (loginResult != null)
-					AccessToken = loginResult.access_token;
+				AccessToken = loginResult?.access_token;
 				Version = DependencyService.Get<IPlatformAction>().GetVersion();
 				// AccessToken is set only when loginResult is not null, so the else branch can
 				// read loginResult fields.
