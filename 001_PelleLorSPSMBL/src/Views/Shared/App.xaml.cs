@@ -96,8 +96,8 @@ namespace PelleLor.SPS.MBL.Views.Shared
 				FirebaseToken = credential.GetFirebaseToken();
 				AccessToken = loginResult?.access_token;
 				Version = DependencyService.Get<IPlatformAction>().GetVersion();
-				// AccessToken is set only when loginResult is not null, so the else branch can
-				// read loginResult fields.
+				// AccessToken is empty without a stored account, so the else branch can read
+				// loginResult fields.
 				if (string.IsNullOrWhiteSpace(AccessToken))
 				{
 					MainPage = new Views.Authenticate.Login();
