@@ -34,7 +34,8 @@ namespace PelleLor.SPS.MBL.Process
 
         public async Task<KeyValuePair<DateTime?, int>> GetWebLastModifiedDateAndStatusByScheduleId(string scheduleId)
         {
-            // A non-200 reply returns the default pair: a null date and status 0.
+            // A 404 (no such schedule on the web) returns the default pair: a null date and status
+            // 0; any other non-200 reply throws.
             var result = new KeyValuePair<DateTime?, int>();
 
             var listQueryString = new List<KeyValuePair<string, string>>();
@@ -47,6 +48,10 @@ namespace PelleLor.SPS.MBL.Process
             if ((int)response.StatusCode == 200)
             {
                 result = response.Data;
+            }
+            else if ((int)response.StatusCode != 404)
+            {
+                throw new Exception($"{response.StatusCode} : {response.Description}");
             }
 
             return result;
@@ -68,9 +73,10 @@ namespace PelleLor.SPS.MBL.Process
             var myAssessments = _assessmentPlanCompoment.GetAllPendingAssessments();
             var listExcludedMaintenanceListInstanceId = myAssessments.Where(x => !string.IsNullOrEmpty(x.MaintenanceListInstance_Id)).Select(x => x.MaintenanceListInstance_Id).ToList();
             var listPlanId = myAssessments.Select(x => x.Id).ToList();
-            // With no plan Id the full sync endpoint is used; passing any plan Id selects the
-            // by-plan endpoint, though the plan list sent is still every pending plan.
+            // With no plan Id the full sync endpoint is used; a plan Id selects the by-plan
+            // endpoint for that plan alone, whose local copy is then replaced.
             bool isExcluded = string.IsNullOrEmpty(assessmentPlanId);
+            if (!isExcluded) listPlanId = new List<string> { assessmentPlanId };
 
             await SyncAssessmentAndAdminLists(listExcludedMaintenanceListInstanceId, listPlanId, isExcluded);
         }
@@ -81,7 +87,10 @@ namespace PelleLor.SPS.MBL.Process
             // once both sets are stored locally.
             Dictionary<string, string> test = await GetAssessmentAndAdminLists(listExcludedMaintenanceListInstanceId, listPlanId, isExcluded);
             await _syncMaintenanceListComponent.AddAssessmentMaintenanceLists(test, listExcludedMaintenanceListInstanceId);
-            await _syncAssessmentComponent.AddAssessments(test, listPlanId, App.UserId);
+            if (isExcluded)
+                await _syncAssessmentComponent.AddAssessments(test, listPlanId, App.UserId);
+            else
+                await _syncAssessmentComponent.ReplaceAssessments(test, listPlanId.Single());
             _syncAssessmentComponent.UpdateAssessmentReferences();
         }
 
@@ -118,8 +127,7 @@ namespace PelleLor.SPS.MBL.Process
             }
             else
             {
-                // Unlike the GET of the last modified date, upload failures throw so the caller
-                // can tell a failed sync from a zero result.
+                // Upload failures throw so the caller can tell a failed sync from a zero result.
                 throw new Exception($"{response.StatusCode} : {response.Description}");
             }
 
