@@ -90,7 +90,7 @@ namespace Realms
 
         public T Find<T>(string primaryKey) where T : RealmObject
         {
-            lock (S) return (T)S.Find(typeof(T), primaryKey);
+            lock (S) return Entity.Handed((T)S.Find(typeof(T), primaryKey));
         }
 
         /// <summary>Stores obj and the objects it links to; with update an object with the same key takes obj's values.</summary>
@@ -272,7 +272,7 @@ namespace Realms
     {
         private static readonly ConcurrentDictionary<Type, Entity> Cache = new ConcurrentDictionary<Type, Entity>();
         internal readonly PropertyInfo Key;
-        internal readonly PropertyInfo[] Values, Links;
+        internal readonly PropertyInfo[] Values, Links, Navigations;
 
         private Entity(Type type)
         {
@@ -281,6 +281,19 @@ namespace Realms
             Key = props.FirstOrDefault(p => p.IsDefined(typeof(PrimaryKeyAttribute), true));
             Links = props.Where(p => typeof(RealmObject).IsAssignableFrom(p.PropertyType)).ToArray();
             Values = props.Except(Links).ToArray();
+            Navigations = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.IsDefined(typeof(IgnoredAttribute), true) && p.GetSetMethod() != null
+                && (typeof(RealmObject).IsAssignableFrom(p.PropertyType) || typeof(IEnumerable<RealmObject>).IsAssignableFrom(p.PropertyType))).ToArray();
+        }
+
+        /// <summary>
+        /// An object as a query hands it out: Realm gives a new accessor each time, so the [Ignored]
+        /// links a caller set on an earlier one (e.g. a child's parent) are not on it.
+        /// </summary>
+        internal static T Handed<T>(T obj)
+        {
+            if (obj is RealmObject o)
+                foreach (var p in Of(o.GetType()).Navigations) p.SetValue(o, null);
+            return obj;
         }
 
         internal static Entity Of(Type type) => Cache.GetOrAdd(type, t => new Entity(t));
@@ -321,7 +334,7 @@ namespace Realms
         public IQueryable CreateQuery(Expression expression) => _inner.CreateQuery(Visit(expression));
         public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new Query<TElement>(this, expression);
         public object Execute(Expression expression) => _inner.Execute(Visit(expression));
-        public TResult Execute<TResult>(Expression expression) => _inner.Execute<TResult>(Visit(expression));
+        public TResult Execute<TResult>(Expression expression) => Entity.Handed(_inner.Execute<TResult>(Visit(expression)));
 
         protected override Expression VisitLambda<T>(Expression<T> node) => node.ReturnType != typeof(bool) ? base.VisitLambda(node)
             : Expression.Lambda<T>(Expression.TryCatch(Visit(node.Body), Expression.Catch(typeof(NullReferenceException), Expression.Constant(false))), node.Parameters);
@@ -335,7 +348,7 @@ namespace Realms
             public Type ElementType => typeof(T);
             public Expression Expression { get; }
             public IQueryProvider Provider => _provider;
-            public IEnumerator<T> GetEnumerator() => _provider._inner.CreateQuery<T>(_provider.Visit(Expression)).GetEnumerator();
+            public IEnumerator<T> GetEnumerator() => _provider._inner.CreateQuery<T>(_provider.Visit(Expression)).Select(Entity.Handed).GetEnumerator();
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
     }

@@ -19,7 +19,7 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
         NavigationReplace = Destination,
         Push = PushPage,
         Forward = PushPage,
-        PopToRoot = Destination,
+        PopToRoot = TopPage,
         PopModal = CurrentPage
     }
 }

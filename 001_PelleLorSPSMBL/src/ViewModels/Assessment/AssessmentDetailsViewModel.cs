@@ -159,6 +159,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             set { this.SetProperty(ref this._physicalWorkPercentage, value); }
         }
 
+        [Required, RegularExpression(@"^\d+(\.\d+)?$", ErrorMessage = "TSS Reading must be a number."), Display(Name = "TSS Reading")]
         public string TSSReading
         {
             get { return this._tssReading; }
@@ -307,9 +308,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 using (Acr.UserDialogs.UserDialogs.Instance.Loading("Saving..."))
                 {
-                    // Parses with the current culture and throws on text that is not a number.
-                    // Only PhysicalWorkPercentage carries validation attributes, so
-                    // ValidateProperties does not cover this field.
+                    // Parses with the current culture; ValidateProperties has checked it is a number.
                     this._assessmentPlan.TSSReading = float.Parse(this.TSSReading);
                     this._assessmentPlan.TSSReadingType = this.SelectedTSSReadingType;
                     // Stored as float, so decimal precision beyond float is lost.

@@ -303,7 +303,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 // screen over the error alert.
                 UserDialogs.Instance.HideLoading();
 
-                await DialogBox.AlertAsync("Failed to synchronize assessment to Web application., please retry.\n\nIf this error persists, please report to system administrator.", "Submit Assessment", ex, "OK");
+                await DialogBox.AlertAsync("Submit Assessment", "Failed to synchronize assessment to Web application., please retry.\n\nIf this error persists, please report to system administrator.", ex, "OK");
             }
         }
 
