@@ -74,6 +74,7 @@ namespace PelleLor.SPS.Tests
                     PopupNavigation.Instance.PopAsync();
                 App.UnitOfWork?.Dispose();
                 App.UnitOfWork = null;
+                App.AccessToken = string.Empty;
                 return 0;
             });
             while (Phone.Answer(""))
