@@ -60,11 +60,7 @@ namespace DLToolkit.Forms.Controls
                 var column = 0;
                 foreach (var item in BindingContext as IEnumerable ?? new object[0])
                 {
-                    var template = _list.FlowColumnTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, _list) : _list.FlowColumnTemplate;
-                    var content = template?.CreateContent();
-                    var view = content as View ?? (content as ViewCell)?.View;
-                    if (view == null)
-                        continue;
+                    var view = (View)_list.FlowColumnTemplate.CreateContent();
                     view.BindingContext = item;
                     grid.Children.Add(view, column++, 0);
                 }
