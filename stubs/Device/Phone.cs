@@ -63,7 +63,7 @@ namespace SpsDevice
         {
             var app = create();
             app.SendStart();
-            (CrossFirebasePushNotification.Current as FirebasePushNotificationManager)?.RefreshToken(Guid.NewGuid().ToString("N"));
+            CrossFirebasePushNotification.Current.RefreshToken(Guid.NewGuid().ToString("N"));
             return app;
         });
 

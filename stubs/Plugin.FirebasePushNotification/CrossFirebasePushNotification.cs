@@ -1,6 +1,5 @@
-// Stand-in for the Plugin.FirebasePushNotification package: the events the app handles, raised by the device.
+// Stand-in for the Plugin.FirebasePushNotification package: the events the app handles; the device hands it the push token.
 using System;
-using System.Collections.Generic;
 
 namespace Plugin.FirebasePushNotification
 {
@@ -14,44 +13,22 @@ namespace Plugin.FirebasePushNotification
         public string Token { get; }
     }
 
-    public class FirebasePushNotificationResponseEventArgs : EventArgs
+    public class FirebasePushNotificationResponseEventArgs : EventArgs { }
+
+    /// <summary>The device calls RefreshToken when the platform hands it a token; no notification is ever opened here.</summary>
+    public class FirebasePushNotificationManager
     {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data)
-        {
-            Data = data;
-        }
-
-        public IDictionary<string, object> Data { get; }
-    }
-
-    public delegate void FirebasePushNotificationTokenEventHandler(object source, FirebasePushNotificationTokenEventArgs e);
-    public delegate void FirebasePushNotificationResponseEventHandler(object source, FirebasePushNotificationResponseEventArgs e);
-
-    public interface IFirebasePushNotification
-    {
-        event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
-        event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
-    }
-
-    /// <summary>The device calls RefreshToken when the platform hands it a token, OpenNotification when one is opened.</summary>
-    public class FirebasePushNotificationManager : IFirebasePushNotification
-    {
-        public event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
-        public event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
+        public event EventHandler<FirebasePushNotificationTokenEventArgs> OnTokenRefresh;
+        public event EventHandler<FirebasePushNotificationResponseEventArgs> OnNotificationOpened { add { } remove { } }
 
         public void RefreshToken(string token)
         {
             OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(token));
         }
-
-        public void OpenNotification(IDictionary<string, object> data)
-        {
-            OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data));
-        }
     }
 
     public static class CrossFirebasePushNotification
     {
-        public static IFirebasePushNotification Current { get; set; } = new FirebasePushNotificationManager();
+        public static FirebasePushNotificationManager Current { get; } = new FirebasePushNotificationManager();
     }
 }
