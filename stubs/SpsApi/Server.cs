@@ -50,7 +50,7 @@ namespace SpsApi
                 var u = user(r);
                 if (u == null) return Results.Unauthorized();
                 return Results.Json(store.Lists(u, query(r, "listPlanId"), inPlanIds, maintenance ? query(r, "listExcludedMaintenanceListInstanceId") : null,
-                    assessments, submittedKey, store.BaseUrl ?? $"{r.Scheme}://{r.Host}/sps/"));
+                    assessments, submittedKey));
             }
             async Task<IResult> upload(HttpRequest r, bool submit)
             {

@@ -35,7 +35,7 @@ namespace SpsApi
         readonly Dictionary<string, (string UserId, Guid Id)> _pushTokens = new Dictionary<string, (string, Guid)>();
         readonly Dictionary<string, byte[]> _uploads = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly string _fileDir;
-        public readonly string BaseUrl;
+        readonly string _baseUrl;
         public readonly int TokenSeconds;
 
         public Store(string dataPath, int? tokenSeconds)
@@ -43,7 +43,7 @@ namespace SpsApi
             var root = JsonNode.Parse(File.ReadAllText(dataPath)).AsObject();
             _fileDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), "files");
             TokenSeconds = tokenSeconds ?? (int)root["accessTokenSeconds"];
-            BaseUrl = (string)root["apiBaseUrl"];
+            _baseUrl = (string)root["apiBaseUrl"];
             _users = Objects(root["users"]);
             _notifiers = Objects(root["emailNotifiers"]);
             foreach (var key in MaintenanceKeys) _maintenance[key] = Objects(root[key]);
@@ -176,7 +176,7 @@ namespace SpsApi
         /// other than the excluded ones, all user profiles and notifiers; with assessments, the rows
         /// of those plans (schedules: the user's only).
         /// </summary>
-        public Dictionary<string, string> Lists(string userId, string[] planIds, bool inPlanIds, string[] excluded, bool assessments, bool submittedKey, string baseUrl)
+        public Dictionary<string, string> Lists(string userId, string[] planIds, bool inPlanIds, string[] excluded, bool assessments, bool submittedKey)
         {
             lock (_lock)
             {
@@ -187,16 +187,16 @@ namespace SpsApi
                     var instances = plans.Select(p => (string)p.Row["MaintenanceListInstance_Id"])
                         .Where(i => !string.IsNullOrEmpty(i) && !excluded.Any(e => Same(e, i))).ToList();
                     foreach (var key in MaintenanceKeys)
-                        dict[key] = Json(_maintenance[key].Where(r => instances.Any(i => Same(i, (string)r["MaintenanceListInstance_Id"]))), baseUrl);
+                        dict[key] = Json(_maintenance[key].Where(r => instances.Any(i => Same(i, (string)r["MaintenanceListInstance_Id"]))));
                     dict["UserProfile"] = Json(_users.Select(u => new JsonObject(ProfileFields.Where(u.ContainsKey)
-                        .Select(f => KeyValuePair.Create(f, u[f]?.DeepClone())))), baseUrl);
-                    dict["EmailNotifier"] = Json(_notifiers, baseUrl);
+                        .Select(f => KeyValuePair.Create(f, u[f]?.DeepClone())))));
+                    dict["EmailNotifier"] = Json(_notifiers);
                 }
                 if (assessments)
                 {
-                    dict["AssessmentPlan"] = Json(plans.Select(p => p.Row), baseUrl);
+                    dict["AssessmentPlan"] = Json(plans.Select(p => p.Row));
                     foreach (var key in PlanKeys)
-                        dict[key] = Json(plans.SelectMany(p => key == "AssessmentSchedule" ? Schedules(p, userId) : p.Rows[key]), baseUrl);
+                        dict[key] = Json(plans.SelectMany(p => key == "AssessmentSchedule" ? Schedules(p, userId) : p.Rows[key]));
                     // Plans finished on the web leave the phone through the status check instead.
                     if (submittedKey) dict["listSubmittedPlan"] = "null";
                 }
@@ -318,7 +318,7 @@ namespace SpsApi
         }
 
         /// <summary>Rows as JSON text, nulls left out and relative file addresses made absolute.</summary>
-        static string Json(IEnumerable<JsonObject> rows, string baseUrl)
+        string Json(IEnumerable<JsonObject> rows)
         {
             var list = new JsonArray();
             foreach (var row in rows)
@@ -326,7 +326,7 @@ namespace SpsApi
                 var copy = new JsonObject();
                 foreach (var p in row.Where(p => p.Value != null))
                     copy[p.Key] = p.Key is "Url" or "ImagePath" or "ReferenceUrl" && !Uri.IsWellFormedUriString((string)p.Value, UriKind.Absolute)
-                        ? baseUrl + (string)p.Value : p.Value.DeepClone();
+                        ? _baseUrl + (string)p.Value : p.Value.DeepClone();
                 list.Add(copy);
             }
             return list.ToJsonString();
