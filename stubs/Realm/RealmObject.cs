@@ -44,7 +44,6 @@ namespace Realms
         private RealmInteger(T value) { _value = value; }
         public static implicit operator T(RealmInteger<T> integer) => integer._value;
         public static implicit operator RealmInteger<T>(T value) => new RealmInteger<T>(value);
-        public override string ToString() => _value.ToString();
     }
 
     public static class TypeInfoHelper
@@ -66,8 +65,7 @@ namespace Realms
     [AttributeUsage(AttributeTargets.Class)]
     public class WovenAttribute : Attribute
     {
-        public WovenAttribute(Type helperType) { HelperType = helperType; }
-        public Type HelperType { get; }
+        public WovenAttribute(Type helperType) { }
     }
 
     [AttributeUsage(AttributeTargets.Property)]
