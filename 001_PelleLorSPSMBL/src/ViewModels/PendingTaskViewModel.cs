@@ -191,14 +191,17 @@ namespace PelleLor.SPS.MBL.ViewModels
 
             
 
+            // PageCount and RowCount are read before the null check, so a null result throws here
+            // rather than reaching the empty-list branch.
+            _pageCount = assessmentPlan.PageCount;
+            TotalRows = assessmentPlan.RowCount;
+
             if (assessmentPlan == null)
             {
                 _listPendingTasks.ReplaceRange(new List<PendingTaskModel>());
                 return;
             }
 
-            _pageCount = assessmentPlan.PageCount;
-            TotalRows = assessmentPlan.RowCount;
             _listPendingTasks.ReplaceRange(assessmentPlan.Results);
         }
 
@@ -210,11 +213,11 @@ namespace PelleLor.SPS.MBL.ViewModels
             // The page number is advanced before fetching; if the fetch throws, it stays advanced.
             _currentPage += 1;
             var assessmentPlan = _assessmentPlanComponent.GetMyPendingTask(_currentPage, 10, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
-            if (assessmentPlan == null)
-                return;
             _pageCount = assessmentPlan.PageCount;
             TotalRows = assessmentPlan.RowCount;
-            _listPendingTasks.AddRange(assessmentPlan.Results);
+
+            if (assessmentPlan != null)
+                _listPendingTasks.AddRange(assessmentPlan.Results);
         }
 
         private bool CanExecuteRefreshCommand()
