@@ -86,7 +86,7 @@ namespace PelleLor.SPS.MBL.ViewModels
             }
             catch (Exception exc)
             {
-                await DialogBox.AlertAsync("Error", "Failed to open the page, please retry.\n\nIf this error persists, please report to system administrator.", exc);
+                await DialogBox.AlertAsync("Error", "Failed to open assessment in browser, please retry.\n\nIf this error persists, please report to system administrator.", exc);
             }
         }
         #endregion
