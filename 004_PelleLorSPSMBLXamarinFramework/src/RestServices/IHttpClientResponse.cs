@@ -7,10 +7,13 @@ namespace PelleLor.SPS.MBL.XamarinFramework.RestServices
     /// </summary>
     public enum HttpMethods
     {
-        Get,
-        Post,
-        Put,
-        Delete
+        GET,
+        POST,
+        PUT,
+        DELETE,
+        // The names the callers use.
+        Get = GET,
+        Post = POST
     }
 
     /// <summary>
