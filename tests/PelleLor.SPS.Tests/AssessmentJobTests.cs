@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Views.Shared;
+using SpsDevice;
 using Xunit;
 
 namespace PelleLor.SPS.Tests
@@ -49,6 +51,8 @@ namespace PelleLor.SPS.Tests
                 screen = s.Do("row 1");
                 foreach (var shown in new[] { "entry 1: 55.5", "Frank Yap, Grace Chan (tap)", "entry 2: Carol Lim, Dan Ho", "picker 3: NTU", "entry 4: 2.5" })
                     Assert.Contains(shown, screen);
+                Assert.Equal(new[] { "Frank Yap", "Grace Chan" }, Phone.Main.Invoke(() => App.UnitOfWork.Repository
+                    .Get<TORTELIOObserver>(x => x.AssessmentPlan_Id == "a5e55000-0000-4000-8000-000000000001").Select(x => x.Name).OrderBy(x => x).ToArray()));
             }
         }
 
@@ -67,6 +71,8 @@ namespace PelleLor.SPS.Tests
                 s.Do("pick 1 1");
                 s.Do("type WPC Representative Ivan Koh");
                 Assert.Contains("1. Pier P1 | Pending", s.Do("tap Save"));
+                Assert.Equal(new[] { "Document Review", "Site Housekeeping" }, Phone.Main.Invoke(() => App.UnitOfWork.Repository
+                    .Get<AssessmentCriteria>(x => x.AssessmentPlan_Id == "a5e55000-0000-4000-8000-000000000002").Select(x => x.Criteria_Title).OrderBy(x => x).ToArray()));
                 Assert.Contains("entry WPC Representative: Ivan Koh", s.Do("row 1 edit_pen.png"));
                 s.Do("pick 1 2");
                 Assert.Contains("1. Pier P2 | Pending", s.Do("tap Save"));
