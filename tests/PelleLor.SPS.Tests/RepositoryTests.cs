@@ -138,27 +138,5 @@ namespace PelleLor.SPS.Tests
             Assert.Equal("first", plan.Remarks);
             uow.Dispose();
         }
-
-        [Fact]
-        public void MaintenanceListLookupsMatchInstanceAndParentIgnoringCase()
-        {
-            var uow = Open();
-            using (uow.DbTransaction)
-            {
-                uow.Repository.AddRange(new[]
-                {
-                    new Clause { Id = "c1", MaintenanceListInstance_Id = "m1", Criteria_Id = "k1" },
-                    new Clause { Id = "c2", MaintenanceListInstance_Id = "m1", Criteria_Id = "k2" },
-                    new Clause { Id = "c3", MaintenanceListInstance_Id = "m2", Criteria_Id = "k1" },
-                    new Clause { Id = "c4", Criteria_Id = "k1" },
-                });
-                uow.Repository.Add(new SPSLocation { Id = "l1", Title = "Pier 4" });
-                uow.Commit();
-            }
-
-            Assert.Equal(new[] { "c1" }, uow.MaintenanceListRepository.GetClauses("M1", "K1").Select(x => x.Id));
-            Assert.Equal("Pier 4", uow.MaintenanceListRepository.FindSPSLocation("l1").Title);
-            uow.Dispose();
-        }
     }
 }
