@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PelleLor.SPS.MBL.Business.AssessmentLocations;
 using PelleLor.SPS.MBL.Business.AssessmentPlans;
 using PelleLor.SPS.MBL.Helpers;
 using PelleLor.SPS.MBL.Process;
@@ -22,16 +23,12 @@ namespace PelleLor.SPS.Tests
         private static void MarkPendingUpload(params int[] plans) =>
             OnMain(() => { foreach (var n in plans) new AssessmentPlanComponent(App.UnitOfWork).UpdateAssessmentToPendingUpload(Plan(n)); return 0; });
 
-        private static string AddLocation(AppSession s, int row, int location)
+        private static string AddLocation(int plan, int location) => OnMain(() => new AssessmentLocationComponent(App.UnitOfWork).CreateAssessmentLocation(new AssessmentLocation
         {
-            s.Do($"row {row}");
-            s.Do("tab 2");
-            s.Do("tap add_new.png");
-            s.Do($"pick 1 {location}");
-            s.Do("type WPC Representative Eddie");
-            s.Do("tap Save");
-            return s.Do("back");
-        }
+            AssessmentSchedule_Id = App.UnitOfWork.Repository.Get<AssessmentSchedule>(x => x.AssessmentPlan_Id == Plan(plan)).Single().Id,
+            Location_Id = $"10ca0000-0000-4000-8000-{location:D12}",
+            WPCRepresentative = "Eddie",
+        }));
 
         private static string Locations(AppSession s, int row)
         {
@@ -81,7 +78,7 @@ namespace PelleLor.SPS.Tests
             {
                 s.SignIn();
                 MarkPendingUpload(1);
-                AddLocation(s, 2, 2);
+                AddLocation(2, 2);
                 Assert.Contains("1. SPS/2024/001 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Pending Upload", s.Do("pull"));
 
                 var screen = s.Do("row 2 Sync");
@@ -98,7 +95,7 @@ namespace PelleLor.SPS.Tests
                 Assert.Contains("1. SPS/2024/001 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Pending Upload", screen);
                 Assert.Contains("(empty)", Locations(s, 2));
 
-                AddLocation(s, 2, 3);
+                AddLocation(2, 3);
                 s.Do("row 2 Sync");
                 s.Do("tap Keep Mobile version");
                 Assert.Contains("The Mobile version of this assessment has been successfully synced to Web application.", s.Do("y"));
