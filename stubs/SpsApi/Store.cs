@@ -174,7 +174,8 @@ namespace SpsApi
         /// The dictionary reply of the sync calls: the user's pending plans in (or, with inPlanIds
         /// false, not in) planIds; with excluded set, the maintenance rows of their list instances
         /// other than the excluded ones, all user profiles and notifiers; with assessments, the rows
-        /// of those plans (schedules: the user's only).
+        /// of those plans (schedules: the user's only) and, with submittedKey, listSubmittedPlan: the
+        /// ids in planIds of plans held here that are no longer pending for the user.
         /// </summary>
         public Dictionary<string, string> Lists(string userId, string[] planIds, bool inPlanIds, string[] excluded, bool assessments, bool submittedKey)
         {
@@ -197,8 +198,9 @@ namespace SpsApi
                     dict["AssessmentPlan"] = Json(plans.Select(p => p.Row));
                     foreach (var key in PlanKeys)
                         dict[key] = Json(plans.SelectMany(p => key == "AssessmentSchedule" ? Schedules(p, userId) : p.Rows[key]));
-                    // Plans finished on the web leave the phone through the status check instead.
-                    if (submittedKey) dict["listSubmittedPlan"] = "null";
+                    if (submittedKey)
+                        dict["listSubmittedPlan"] = new JsonArray(planIds.Where(id => _plans.Any(p => Same(id, Id(p.Row)) && !PendingFor(p, userId)))
+                            .Select(id => (JsonNode)id).ToArray()).ToJsonString();
                 }
                 return dict;
             }

@@ -30,6 +30,13 @@ namespace PelleLor.SPS.Tests
             WPCRepresentative = "Eddie",
         }));
 
+        private static void FinishOnWeb(int n) => OnMain(() =>
+        {
+            var plan = new AssessmentPlanComponent(App.UnitOfWork).GetAssessmentPlanDetailsById(Plan(n));
+            AssessmentHelper.BuildAssessmentDetailForWeb(plan);
+            return new SynchronizationProcess().SyncAssessmentToWeb(plan);
+        }).GetAwaiter().GetResult();
+
         private static string Locations(AppSession s, int row)
         {
             s.Do($"row {row}");
@@ -106,21 +113,23 @@ namespace PelleLor.SPS.Tests
         }
 
         [Fact]
-        public void SyncMarksRemovedOnlyAPlanTheWebNoLongerHasPending()
+        public void PullAndSyncMarkRemovedOnlyAPlanTheWebNoLongerHasPending()
         {
             using (var s = new AppSession())
             {
                 s.SignIn();
-                OnMain(() =>
-                {
-                    var plan = new AssessmentPlanComponent(App.UnitOfWork).GetAssessmentPlanDetailsById(Plan(1));
-                    AssessmentHelper.BuildAssessmentDetailForWeb(plan);
-                    return new SynchronizationProcess().SyncAssessmentToWeb(plan);
-                }).GetAwaiter().GetResult();
-
-                var screen = s.Do("row 1 Sync");
-                Assert.Contains("This assessment no longer pending your assessment.", screen);
+                FinishOnWeb(1);
+                var screen = s.Do("pull");
                 Assert.Contains("1. SPS/2024/001 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Removed | [Removed]", screen);
+                Assert.Contains("2. SPS/2024/002 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Pending Assessment | [Sync]", screen);
+                screen = s.Do("pull");
+                Assert.Contains("Total Items: 11", screen);
+                Assert.DoesNotContain("SPS/2024/001", screen);
+
+                FinishOnWeb(2);
+                screen = s.Do("row 1 Sync");
+                Assert.Contains("This assessment no longer pending your assessment.", screen);
+                Assert.Contains("1. SPS/2024/002 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Removed | [Removed]", screen);
                 Assert.DoesNotContain("=== Overview", s.Do("row 1"));
 
                 // A web that no longer knows the session answers 401: an error, not a removal.
@@ -136,7 +145,7 @@ namespace PelleLor.SPS.Tests
                     fresh.StopAsync().GetAwaiter().GetResult();
                 }
                 Assert.Contains("Failed to get assessment information", screen);
-                Assert.Contains("2. SPS/2024/002 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Pending Assessment", screen);
+                Assert.Contains("2. SPS/2024/003 | V201 - Elevated Guideway Section 1 | 01 Mar 2024 - 05 Mar 2024 | 15 Mar 2030 | Pending Assessment", screen);
             }
         }
 
