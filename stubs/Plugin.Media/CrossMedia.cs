@@ -1,4 +1,5 @@
 // Stand-in for the Xam.Plugin.Media package: the camera call, handed to the IMedia the device installs in Current.
+using System;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
 
@@ -31,6 +32,11 @@ namespace Plugin.Media.Abstractions
         }
 
         public string Path { get; }
+    }
+
+    /// <summary>Thrown when the camera permission is declined.</summary>
+    public class MediaPermissionException : Exception
+    {
     }
 
     public interface IMedia

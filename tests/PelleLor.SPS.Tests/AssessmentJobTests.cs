@@ -17,8 +17,18 @@ namespace PelleLor.SPS.Tests
             using (var s = new AppSession())
             {
                 s.SignIn();
+                Phone.Main.Invoke(() =>
+                {
+                    using (App.UnitOfWork.DbTransaction)
+                    {
+                        App.UnitOfWork.Repository.FindBy<AssessmentPlan>("a5e55000-0000-4000-8000-000000000001").ReportSubmissionDueDate = null;
+                        App.UnitOfWork.Commit();
+                    }
+                    return 0;
+                });
                 var screen = s.Do("row 1");
                 Assert.Contains("tabs: 1 Assessment Details (shown)  2 Location", screen);
+                Assert.Contains("label: Report Submission Due Date\nlabel: -\n", screen);
                 Assert.Contains("Dave Wong, Alice Tan (Lead)", screen);
                 Assert.Contains("? Confirm", s.Do("tap Web"));
                 Assert.Contains("Open: https://assessments.example/sps/AssessmentPlan/Overview?assessmentPlanId=a5e55000-0000-4000-8000-000000000001&processId=101&taskId=201", s.Do("y"));
@@ -121,9 +131,12 @@ namespace PelleLor.SPS.Tests
                 var screen = s.Do("row 1");
                 Assert.Contains("=== Pier P1 - Gate B ===", screen);
                 Assert.Contains("[Permit to work is displayed]", screen);
-                Assert.Contains("1. Gate B", s.Do("back"));
+                s.Do("row 1 Yes");
+                Assert.Contains("label: Marks: 100.00 %", s.Do("back"));
                 s.Do("row 1 delete_trash.png");
-                Assert.Contains("(empty)", s.Do("y"));
+                screen = s.Do("y");
+                Assert.Contains("(empty)", screen);
+                Assert.Contains("label: Marks: 0.00 %", screen);
             }
         }
 

@@ -6,9 +6,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using PelleLor.SPS.MBL.XamarinFramework.Entities.Extra;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using PelleLor.SPS.MBL.XamarinFramework.RestServices;
 using PelleLor.SPS.MBL.XamarinFramework.Validations;
+using Xamarin.Forms;
 using Xunit;
 
 namespace PelleLor.SPS.Tests
@@ -37,6 +39,18 @@ namespace PelleLor.SPS.Tests
             Assert.Equal("?listPlanId=a&listPlanId=b%20c%26d", items.ToQueryString(true));
             Assert.Equal(string.Empty, new List<KeyValuePair<string, string>>().ToQueryString());
             Assert.Equal("https://h.example/doc.pdf", "https://h.example/doc.pdf?sig=1#p2".ToPlainUrl());
+        }
+
+        [Fact]
+        public void AutoCompleteHidesTheListWhenTheTextIsCleared()
+        {
+            bool picked = false, visible = true;
+            double height = 40;
+            var selected = "l1";
+            var shown = new List<DropDownListItem> { new DropDownListItem { Value = "l1", Text = "Pier P1" } };
+            ProjectHelper.AutoCompleteHideShow(new TextChangedEventArgs("Pier P1", null), ref picked, ref selected, shown, ref shown, x => true, ref visible, ref height, 40);
+
+            Assert.Equal((null, false, 0d, 0), (selected, visible, height, shown.Count));
         }
 
         private class Form : ValidatableBase

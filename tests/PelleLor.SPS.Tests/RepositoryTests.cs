@@ -86,12 +86,13 @@ namespace PelleLor.SPS.Tests
         }
 
         [Fact]
-        public void CommitSavesAndStampsTheCurrentPlansSchedule()
+        public void CommitSavesAndStampsTheCurrentPlansSchedules()
         {
             var uow = Open();
             using (uow.DbTransaction)
             {
                 uow.Repository.Add(new AssessmentSchedule { Id = "s1", AssessmentPlan_Id = "P1" });
+                uow.Repository.Add(new AssessmentSchedule { Id = "s2", AssessmentPlan_Id = "p1" });
                 uow.Commit();
             }
             var schedule = uow.Repository.FindBy<AssessmentSchedule>("s1");
@@ -105,6 +106,7 @@ namespace PelleLor.SPS.Tests
                 uow.Commit();
             }
             Assert.InRange(schedule.LastModifiedDate.Value, before, DateTimeOffset.UtcNow);
+            Assert.InRange(uow.Repository.FindBy<AssessmentSchedule>("s2").LastModifiedDate.Value, before, DateTimeOffset.UtcNow);
             uow.Dispose();
 
             var reopened = Open();

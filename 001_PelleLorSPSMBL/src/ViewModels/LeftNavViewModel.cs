@@ -71,8 +71,7 @@ namespace PelleLor.SPS.MBL.ViewModels
                     if (await DialogBox.ConfirmAsync("Confirm", "Are you sure you want to log out of your account?", "OK", "Cancel"))
                     {
                         var process = new AuthenticateProcess();
-                        // The loading mask is hidden only when SignOut returns normally; on an
-                        // exception the catch shows the error instead.
+                        // On an exception the catch's alert hides the loading mask.
                         UserDialogs.Instance.ShowLoading("Logging out...", MaskType.Black);
                         await process.SignOut(App.FirebaseToken, App.RefreshToken, App.UserId);
                         UserDialogs.Instance.HideLoading();

@@ -191,10 +191,9 @@ namespace PelleLor.SPS.MBL.ViewModels
 
             
 
-            // PageCount and RowCount are read before the null check, so a null result throws here
-            // rather than reaching the empty-list branch.
-            _pageCount = assessmentPlan.PageCount;
-            TotalRows = assessmentPlan.RowCount;
+            // A null result counts as no pages and no rows, and shows an empty list.
+            _pageCount = assessmentPlan?.PageCount ?? 0;
+            TotalRows = assessmentPlan?.RowCount ?? 0;
 
             if (assessmentPlan == null)
             {
@@ -210,11 +209,12 @@ namespace PelleLor.SPS.MBL.ViewModels
         /// </summary>
         private void LoadMorePendingTasks()
         {
-            // The page number is advanced before fetching; if the fetch throws, it stays advanced.
+            // The page number is advanced only once the next page is fetched, so a failed fetch
+            // is tried again by the next load more. A null result keeps the counts.
+            var assessmentPlan = _assessmentPlanComponent.GetMyPendingTask(_currentPage + 1, 10, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
             _currentPage += 1;
-            var assessmentPlan = _assessmentPlanComponent.GetMyPendingTask(_currentPage, 10, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
-            _pageCount = assessmentPlan.PageCount;
-            TotalRows = assessmentPlan.RowCount;
+            _pageCount = assessmentPlan?.PageCount ?? _pageCount;
+            TotalRows = assessmentPlan?.RowCount ?? TotalRows;
 
             if (assessmentPlan != null)
                 _listPendingTasks.AddRange(assessmentPlan.Results);
@@ -332,8 +332,7 @@ namespace PelleLor.SPS.MBL.ViewModels
                         await DialogBox.AlertAsync("Information", "This assessment no longer pending your assessment. It may be submitted or cancelled through the Web application. Please pull down to refresh your pending tasks.", null);
                     }
 
-                    // The loading mask stays up when an exception is thrown; the catch blocks do
-                    // not hide it.
+                    // On an exception the alert in the catch blocks hides the loading mask.
                     UserDialogs.Instance.HideLoading();
                 }
             }

@@ -45,6 +45,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
         public AssessmentCriteria GetAssessmentCriteriaId(string assessmentCriteriaId)
         {
             var assessmentCriteria = _unitOfWork.Repository.FindBy<AssessmentCriteria>(x => x.Id.Equals(assessmentCriteriaId, StringComparison.OrdinalIgnoreCase));
+            if (assessmentCriteria == null) { throw new RecordNotFoundException(string.Format("Assessment criteria with id {0} is not found.", assessmentCriteriaId)); }
 
             assessmentCriteria.Percentage = CalculateCriteriaPercentage(assessmentCriteriaId);
 
@@ -134,6 +135,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
             using (_unitOfWork.DbTransaction)
             {
                 var criteria = _unitOfWork.Repository.FindBy<AssessmentCriteria>(criteriaId);
+                if (criteria == null) { throw new RecordNotFoundException(string.Format("Assessment criteria with id {0} is not found.", criteriaId)); }
 
                 if (!criteria.Status.MatchAny((int)AssessmentCriteriaStatus.NotAssessed, (int)AssessmentCriteriaStatus.Deleted))
                 {

@@ -116,7 +116,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             // Plans with no schedule for this user are dropped. The result is newest DateFrom
             // first, and InternalReferenceNo ascending when dates are equal. For example, two
             // plans from the same day with references "A2" and "A1" come back as A1, then A2.
-            return schedules.Where(x => x.AssessmentSchedule.Any(y => y.UserProfile_Id.Equals(userId, StringComparison.OrdinalIgnoreCase))).OrderByDescending(x => x.DateFrom).ThenBy(x => x.InternalReferenceNo).ToList();
+            return schedules.Where(x => x.AssessmentSchedule.Any(y => string.Equals(y.UserProfile_Id, userId, StringComparison.OrdinalIgnoreCase))).OrderByDescending(x => x.DateFrom).ThenBy(x => x.InternalReferenceNo).ToList();
         }
 
         public AssessmentPlan GetAssessmentPlanById(string id)
@@ -238,10 +238,10 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             }
             catch (Exception)
             {
+                // A failure is passed on, so the caller never takes a partial list as complete.
+                throw;
             }
 
-            // If an exception is thrown, the plans gathered up to that point are returned, which
-            // can be an empty list.
             return result;
         }
 

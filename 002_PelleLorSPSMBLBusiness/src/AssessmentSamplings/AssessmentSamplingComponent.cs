@@ -75,8 +75,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 			using (_unitOfWork.DbTransaction)
 			{
 				assessmentSampling = _unitOfWork.Repository.FindBy<AssessmentSampling>(id);
-				// FindBy returning null for an unknown id is not checked, so the criterion lookup
-				// on this line would throw.
+				if (assessmentSampling == null) { throw new RecordNotFoundException(string.Format("Assessment sampling with id {0} is not found.", id)); }
 				assessmentSampling.AssessmentCriteria = _unitOfWork.Repository.FindBy<AssessmentCriteria>(assessmentSampling.AssessmentCriteria_Id);
 			}
 

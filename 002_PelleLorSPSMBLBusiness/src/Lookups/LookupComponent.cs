@@ -35,9 +35,8 @@ namespace PelleLor.SPS.MBL.Business.Lookups
 
                 if (toBeRemain.Count > 0)
                 {
-                    // This uses an exact comparison, so a selected id that differs from a kept row
-                    // only in case is still added as a new row.
-                    toBeAdded = toBeAdded.Where(guid => toBeRemain.Any(y => guid == y.UserProfile_Id) == false).ToList();
+                    // Compared ignoring case, as above, so a kept row is not added again.
+                    toBeAdded = toBeAdded.Where(guid => toBeRemain.Any(y => guid.Equals(y.UserProfile_Id, System.StringComparison.OrdinalIgnoreCase)) == false).ToList();
 
                     
                 }

@@ -38,9 +38,9 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
 
         public DateTime? GetLastModifiedDateByPlanId(string planId)
         {
-            // FindBy is expected to return one schedule for the plan. Its LastModifiedDate gives
-            // the plan's modification time.
-            var obt = _unitOfWork.Repository.FindBy<AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(planId, StringComparison.OrdinalIgnoreCase));
+            // The latest LastModifiedDate of the plan's schedules gives the plan's modification
+            // time.
+            var obt = _unitOfWork.Repository.Get<AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(planId, StringComparison.OrdinalIgnoreCase)).OrderByDescending(x => x.LastModifiedDate).FirstOrDefault();
 
             if (obt != null)
             {
@@ -276,7 +276,9 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
             _unitOfWork.Repository.RemoveRange(listImage);
 
             // download image in mobile
-            var mobileImgName = $"{obj.AssessmentClause_Id}_{DateTime.UtcNow:ddMMyyHHmmssfff}";
+            // The image's id keeps the names of a clause's images apart when they start in the
+            // same millisecond.
+            var mobileImgName = $"{obj.AssessmentClause_Id}_{DateTime.UtcNow:ddMMyyHHmmssfff}_{obj.Id}";
             var ext = Path.GetExtension(obj.ImageName);
             var imagePath = await FileHelper.DownloadFile(obj.ImagePath, mobileImgName, ext, FileStoragePath.Assessment);
 

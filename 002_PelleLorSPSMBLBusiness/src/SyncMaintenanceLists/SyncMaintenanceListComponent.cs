@@ -78,7 +78,8 @@ namespace PelleLor.SPS.MBL.Business.SyncMaintenanceLists
             var list = JsonConvert.DeserializeObject<List<Reference>>(dict.GetValue<string, string>(name));
             // References without a Url are dropped here, so they are neither downloaded nor saved
             // to the database.
-            var listFilteredReferences = list.Where(x => !string.IsNullOrEmpty(x.Url));
+            // A null list adds nothing, as in AddMaintenanceList.
+            var listFilteredReferences = (list ?? new List<Reference>()).Where(x => !string.IsNullOrEmpty(x.Url));
             var listTasks = new List<Task>();
             // Grouping by the plain URL means a file shared by several references is downloaded
             // only once.

@@ -50,15 +50,12 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
             if (!CrossConnectivity.IsSupported)
                 return HasNetworkConnection();
 
-            // Disposing the shared plugin instance after each call means the next call gets a
-            // fresh one from CrossConnectivity.Current.
-            using (var connectivity = CrossConnectivity.Current)
-            {
-                var remoteReachable = await connectivity.IsRemoteReachable("www.google.com", 80, 1500);
+            // The plugin instance is shared, so it is used here and not disposed.
+            var connectivity = CrossConnectivity.Current;
+            var remoteReachable = await connectivity.IsRemoteReachable("www.google.com", 80, 1500);
 
-                var result = connectivity.IsConnected && remoteReachable;
-                return result;
-            }
+            var result = connectivity.IsConnected && remoteReachable;
+            return result;
         }
 
         public static bool IsValidUrl(string url)
@@ -75,7 +72,8 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
             ref List<T> availableValueToSelect, Func<T, bool> searchWildCardPredice, ref bool isSelectionContainerVisible,
             ref double selectionContainerHeight, double rowHeight, string emptyMessage = "") where T : ISelectMultiple, new()
         {
-            var value = e.NewTextValue;
+            // Text set to null counts as empty.
+            var value = e.NewTextValue ?? string.Empty;
 
             // Fewer than 3 characters, or text changed right after a pick, hides the list without
             // searching.
@@ -127,10 +125,10 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
         {
             if (showEmptyMessage)
             {
-                // The row text is fixed and the emptyMessage argument is not used here.
+                // Without an emptyMessage the row reads "No location available".
                 availableValueToSelect = new List<T>()
                 {
-                    new T() { Value = string.Empty, Text = "No location available" }
+                    new T() { Value = string.Empty, Text = string.IsNullOrEmpty(emptyMessage) ? "No location available" : emptyMessage }
                 };
                 ShowLocationAutoComplete<T>(ref availableValueToSelect, ref isSelectionContainerVisible, ref selectionContainerHeight, rowHeight);
             }

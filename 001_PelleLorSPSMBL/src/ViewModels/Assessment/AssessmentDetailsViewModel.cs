@@ -83,17 +83,17 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             this.InternalReferenceNo = assessmentPlan.InternalReferenceNo;
             this.DateFrom = assessmentPlan.DateFrom.DateTime;
             this.DateTo = assessmentPlan.DateTo.DateTime;
-            // Throws if the plan has no due date, because Value is read without a check.
-            this.ReportSubmissionDueDate = assessmentPlan.ReportSubmissionDueDate.Value.DateTime;
+            // Stays empty when the plan has no due date.
+            this.ReportSubmissionDueDate = assessmentPlan.ReportSubmissionDueDate?.DateTime;
             this.WorkPackage = string.Format("{0} - {1}", assessmentPlan.WorkPackageCode, assessmentPlan.WorkPackageTitle);
             // Strips the " (Lead)" suffix so the bare name can be found inside AuditorString.
             // Throws if LeadAuditorString is null.
             var leadAuditor = assessmentPlan.LeadAuditorString.Replace(string.Format(" ({0})", "Lead"), string.Empty);
             // Auditor list, lead last. Example: AuditorString "A, B (Lead), C", LeadAuditorString
-            // "B (Lead)" gives lead "B", and removing "B" leaves "A,  (Lead), C", so the result is
-            // "A,  (Lead), C, B (Lead)". TrimStart removes commas and spaces only from the front,
-            // for when AuditorString is just the lead's name.
-            var auditors = (assessmentPlan.AuditorString.Replace(leadAuditor, string.Empty) + (string.IsNullOrEmpty(assessmentPlan.AuditorString) ? string.Empty : ", ") + assessmentPlan.LeadAuditorString).TrimStart(", ".ToCharArray());
+            // "B (Lead)" gives lead "B", and dropping the names "B" and "B (Lead)" leaves "A, C",
+            // so the result is "A, C, B (Lead)". Empty names are dropped too.
+            var auditors = string.Join(", ", assessmentPlan.AuditorString.Split(',').Select(x => x.Trim())
+                .Where(x => x.Length > 0 && x != leadAuditor && x != assessmentPlan.LeadAuditorString).Concat(new[] { assessmentPlan.LeadAuditorString }));
             this.Auditors = auditors;
             // The assessment month is shown as the first day of that month. An out-of-range year
             // or month throws.
@@ -129,7 +129,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         public DateTime DateTo { get; set; }
         public DateTime AssessmentMonth { get; set; }
 
-        public DateTime ReportSubmissionDueDate { get; set; }
+        public DateTime? ReportSubmissionDueDate { get; set; }
 
         public string WorkPackage { get; set; }
         public string WorkPackageId { get; set; }
@@ -315,8 +315,8 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     this._assessmentPlan.PhysicalWorkPercentage = (float)this.PhysicalWorkPercentage;
 
                     // The observer list sent on save comes from the Selected flags, not from the
-                    // ObservedBy text.
-                    this._assessmentSchedule.ListObserverGuid = this.TORTELIOLst.Where(x => x.Selected).Select(x => x.Value).ToList();
+                    // ObservedBy text; with no notifier list none is sent.
+                    this._assessmentSchedule.ListObserverGuid = this.TORTELIOLst?.Where(x => x.Selected).Select(x => x.Value).ToList();
                     // PDPRepresentatives is saved as the text held on the view model. The PDP
                     // picker page is not read back here.
                     this._assessmentSchedule.PDPRepresentatives = this.PDPRepresentatives;

@@ -324,8 +324,9 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     // The criterion id is passed with the sampling id so the component can act on
                     // the owning criterion as well.
                     _assessmentSamplingComponent.DeleteSampling(model.Id, model.AssessmentCriteria_Id);
-                    // Reloads from page 1 so the removed row disappears and counts are updated.
-                    ExecuteRefreshCommand();
+                    // Reloads from page 1 so the removed row disappears, and re-reads the
+                    // criterion so its percentage and status are updated.
+                    Refresh();
                 }
             }
             catch (Exception ex) { await DialogBox.AlertAsync("Error", "Failed to open the page, please retry.\n\nIf this error persists, please report to system administrator.", ex, "OK"); }

@@ -151,11 +151,12 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 if (ImageCollection.Count > 1)
                 {
                     // The list is copied, changed and wrapped in a new collection so the setter
-                    // raises a single change notice. PositionIndex is not changed, so after
-                    // deleting the last item it points one past the end.
+                    // raises a single change notice. After deleting the last item the position
+                    // moves back onto the new last one.
                     List<SelectedImageViewModel> list = new List<SelectedImageViewModel>(ImageCollection);
 
                     list.RemoveAt(PositionIndex);
+                    if (PositionIndex >= list.Count) PositionIndex = list.Count - 1;
 
                     ImageCollection = new ObservableCollection<SelectedImageViewModel>(list);
                 }

@@ -290,8 +290,8 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         }
 
         /// <summary>
-        /// This is async void, so its errors never reach the caller. Every exception is caught here
-        /// and shown as the camera permission message, whatever the actual cause.
+        /// This is async void, so its errors never reach the caller. Every exception is caught here:
+        /// a declined permission shows the camera permission message, any other the error itself.
         /// </summary>
         private async void OpenCamera()
         {
@@ -317,9 +317,13 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     UploadAssessmentPhotoAndRefreshClause();
                 }
             }
-            catch(Exception ex)
+            catch (MediaPermissionException)
             {
                 await DialogBox.AlertAsync("Error", "You have declined permission to access Camera. Please go to phone setting and find 'SHE Performance Sheme' application and check the 'Camera' permission in order for this application to access to the camera.");
+            }
+            catch (Exception ex)
+            {
+                await DialogBox.AlertAsync("Error", "Failed to open Camera, please retry.\n\nIf this error persists, please report to system administrator.", ex);
             }
         }
 

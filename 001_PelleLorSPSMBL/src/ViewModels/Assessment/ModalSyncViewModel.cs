@@ -197,8 +197,8 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 if (await DialogBox.ConfirmAsync("Confirm - Keep Mobile version", "Are you sure you want to overwrite the Web version of this assessment? This action cannot be undone.", "OK", "Cancel"))
                 {
-                    // Shown manually rather than through using. It is hidden only on the normal
-                    // path, so an exception in this block leaves it visible.
+                    // Shown manually rather than through using. On an exception the alert in the
+                    // catch hides it.
                     UserDialogs.Instance.ShowLoading("Synchronizing assessment(s) to Web application. Please wait a moment...", MaskType.Black);
 
                     var assessmentPlanComponent = new AssessmentPlanComponent(App.UnitOfWork);

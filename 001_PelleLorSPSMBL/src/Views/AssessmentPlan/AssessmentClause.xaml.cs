@@ -220,6 +220,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
 
                 StackLayout YesStackLayout = new StackLayout
                 {
+                    BindingContext = x,
                     Orientation = StackOrientation.Horizontal,
                     Margin = new Thickness(0),
                     Padding = new Thickness(5)
@@ -243,7 +244,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 YesLbl.SetBinding(Label.TextColorProperty, "YesTxtColor");
 
                 var YesGreCmd = new TapGestureRecognizer();
-                YesGreCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = $"BindingContext.{_assessmentClauseViewModel.YesCommand}" });
+                YesGreCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = nameof(AssessmentClauseViewModel.YesCommand) });
                 // Path "." passes the clause object itself as the command parameter, so the shared
                 // view model command knows which clause was tapped. The same pattern is used for
                 // No, N/A, Findings and View Images.
@@ -255,6 +256,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
 
                 StackLayout NoStackLayout = new StackLayout
                 {
+                    BindingContext = x,
                     Orientation = StackOrientation.Horizontal,
                     Margin = new Thickness(0),
                     Padding = new Thickness(5)
@@ -279,7 +281,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 NoLbl.SetBinding(Label.TextColorProperty, "NoTxtColor");
 
                 var NoRedCmd = new TapGestureRecognizer();
-                NoRedCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = $"BindingContext.{_assessmentClauseViewModel.NoCommand}" });
+                NoRedCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = nameof(AssessmentClauseViewModel.NoCommand) });
                 NoRedCmd.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Source = x, Path = "." });
                 NoStackLayout.GestureRecognizers.Add(NoRedCmd);
                 NoStackLayout.Children.Add(NoIcon);
@@ -287,6 +289,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
 
                 StackLayout NAStackLayout = new StackLayout()
                 {
+                    BindingContext = x,
                     Orientation = StackOrientation.Horizontal,
                     Margin = new Thickness(0),
                     Padding = new Thickness(5)
@@ -311,7 +314,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 NALbl.SetBinding(Label.TextColorProperty, "NATxtColor");
 
                 var NAYellowCmd = new TapGestureRecognizer();
-                NAYellowCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = $"BindingContext.{_assessmentClauseViewModel.NACommand}" });
+                NAYellowCmd.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = nameof(AssessmentClauseViewModel.NACommand) });
                 NAYellowCmd.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Source = x, Path = "." });
                 NAStackLayout.GestureRecognizers.Add(NAYellowCmd);
                 NAStackLayout.Children.Add(NAIcon);
@@ -336,7 +339,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                     TextColor = Color.Black,
                 }; 
                 RemarksValLbl.SetBinding(Label.TextProperty, "Findings");
-                RemarksValLbl.SetBinding(VisualElement.IsVisibleProperty, new Binding { Source = x, Path = $"{x.Findings}", Converter = new XamarinFramework.Validations.HasErrorConverter() });
+                RemarksValLbl.SetBinding(VisualElement.IsVisibleProperty, new Binding { Source = x, Path = "Findings", Converter = new XamarinFramework.Validations.HasErrorConverter() });
 
                 SrcStckLayout.Children.Add(FindingsTitleLbl);               
                 SrcStckLayout.Children.Add(RemarksValLbl);
@@ -351,12 +354,12 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 btnFindings.BackgroundColor = (Color)Application.Current.Resources["BlueColor"];
                 btnFindings.SetBinding(Button.TextProperty, "FindingBtnText");
 
-                btnFindings.SetBinding(Button.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = $"BindingContext.{_assessmentClauseViewModel.FindingsCommand}" });
+                btnFindings.SetBinding(Button.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = nameof(AssessmentClauseViewModel.FindingsCommand) });
                 btnFindings.SetBinding(Button.CommandParameterProperty, new Binding { Source = x, Path = "." });
                 Xamarin.Forms.StackLayout stackViewImage = new Xamarin.Forms.StackLayout() { Orientation = StackOrientation.Horizontal };
 
                 Controls.CustomButton btViewImages = new Controls.CustomButton { BindingContext = x, Text = "View Images", BackgroundColor = Color.DarkCyan, TextColor = Color.White, HorizontalOptions = LayoutOptions.StartAndExpand, CornerRadius = 4 };
-                btViewImages.SetBinding(Button.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = $"BindingContext.{_assessmentClauseViewModel.ViewImageCommand}" });
+                btViewImages.SetBinding(Button.CommandProperty, new Binding { Source = _assessmentClauseViewModel, Path = nameof(AssessmentClauseViewModel.ViewImageCommand) });
                 btViewImages.SetBinding(Button.CommandParameterProperty, new Binding { Source = x, Path = "." });
                 var clausewiseprocessdetailsCount_Lbl = new Label
                 {

@@ -96,8 +96,8 @@ namespace PelleLor.SPS.MBL.Views.Authenticate
             }
             catch (Exception ex)
             {
-                // Network, validation and sign-in exceptions all end here. HideLoading is not
-                // called on this path.
+                // Network, validation and sign-in exceptions all end here. The alert hides the
+                // loading dialog.
                 await DialogBox.AlertAsync("Error", "Failed to sign in, please retry.\n\nIf this error persists, please report to system administrator.", ex, "OK");
             }
         }

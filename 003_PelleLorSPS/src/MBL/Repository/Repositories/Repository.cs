@@ -160,7 +160,8 @@ namespace PelleLor.SPS.MBL.Repository.Repositories
         public void Remove<TEntity>(string id) where TEntity : RealmObject, IEntity
         {
             var entity = _context.Find<TEntity>(id);
-            Remove(entity);
+            // An id that is not stored removes nothing.
+            if (entity != null) Remove(entity);
         }
 
 

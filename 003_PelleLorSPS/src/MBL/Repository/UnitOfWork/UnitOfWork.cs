@@ -122,10 +122,8 @@ namespace PelleLor.SPS.MBL.Repository.UnitOfWork
         {
             // With no current plan id the schedule date is left untouched.
             if (string.IsNullOrWhiteSpace(CurrentAssessmentPlanId) == false){
-                // SingleOrDefault throws if more than one schedule matches the plan id, ignoring
-                // case.
-                var assessmentPlanSchedule = Repository.FindBy<Entities.AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(CurrentAssessmentPlanId, StringComparison.OrdinalIgnoreCase));
-                if (assessmentPlanSchedule != null) {
+                // Every schedule whose plan id matches, ignoring case, is stamped.
+                foreach (var assessmentPlanSchedule in Repository.Get<Entities.AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(CurrentAssessmentPlanId, StringComparison.OrdinalIgnoreCase))) {
                     assessmentPlanSchedule.LastModifiedDate = DateTime.UtcNow;
                 }
             }
