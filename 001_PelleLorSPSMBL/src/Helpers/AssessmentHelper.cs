@@ -45,7 +45,7 @@ namespace PelleLor.SPS.MBL.Helpers
         /// </summary>
         public static void BuildAssessmentDetailForWeb(AssessmentPlan assessmentPlan)
         {
-            var imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Assessment);
+            var imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Images);
             assessmentPlan.AssessmentSchedule.ForEach(k =>
             {
                 k.AssessmentLocation.ForEach(x =>

@@ -82,7 +82,7 @@ namespace PelleLor.SPS.MBL.ViewModels
             {
                 // Replaces the current page rather than pushing, so Back does not return to this
                 // page from the overview.
-                await App.NavigatePage(NavigationMethod.NavigationReplace, typeof(AssessmentOverview), PlanId, ScheduleId);
+                await App.NavigatePage(NavigationMethod.PopToDestinationAsync, typeof(AssessmentOverview), PlanId, ScheduleId);
             }
             catch (Exception exc)
             {

@@ -46,17 +46,17 @@ namespace PelleLor.SPS.MBL.ViewModels
             {
                 // Passing null with NavigationSetPage resets to the default page instead of
                 // pushing a new one.
-                await App.NavigatePage(NavigationMethod.NavigationSetPage, null);
+                await App.NavigatePage(NavigationMethod.PopToRootAsync, null);
             }
             else if (selected.Id.ToLower() == "changepassword")
             {
-                await App.NavigatePage(NavigationMethod.NavigationPush, typeof(ChangePassword));
+                await App.NavigatePage(NavigationMethod.PushAsync, typeof(ChangePassword));
             }
             else
             {
                 // Any other Id falls back to its NavigationPageType; an item without one passes
                 // null.
-                await App.NavigatePage(NavigationMethod.NavigationPush, selected.NavigationPageType);
+                await App.NavigatePage(NavigationMethod.PushAsync, selected.NavigationPageType);
             }
         }
 

@@ -372,7 +372,7 @@ namespace PelleLor.SPS.MBL.ViewModels
                 var model = (PendingTaskModel)sender;
                 // The argument order (plan, process, task, schedule) must match what
                 // AssessmentOverview expects.
-                await App.NavigatePage(NavigationMethod.NavigationPush, typeof(Views.Assessment.AssessmentOverview), model.AssessmentPlan_Id.ToString(), model.WorkflowProcessId, model.WorkflowTaskId, model.AssessmentSchedule_Id.ToString());
+                await App.NavigatePage(NavigationMethod.PushAsync, typeof(Views.Assessment.AssessmentOverview), model.AssessmentPlan_Id.ToString(), model.WorkflowProcessId, model.WorkflowTaskId, model.AssessmentSchedule_Id.ToString());
             }
             catch (Exception exc)
             {

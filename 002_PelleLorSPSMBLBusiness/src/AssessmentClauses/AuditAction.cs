@@ -67,11 +67,11 @@ namespace PelleLor.SPS.MBL.Business.AssessmentClauses
                     _auditActionNo = 1;
                     _status = AssessmentClauseStatus.Completed;
                     break;
-                // Scores the same as a plain no, but marks the clause Generated instead of
+                // Scores the same as a plain no, but marks the clause Pending instead of
                 // Completed.
                 case 3:
                     _auditActionNo = 1;
-                    _status = AssessmentClauseStatus.Generated;
+                    _status = AssessmentClauseStatus.Pending;
                     break;
                 case 4:
                     _auditActionNotAvailable = 1;

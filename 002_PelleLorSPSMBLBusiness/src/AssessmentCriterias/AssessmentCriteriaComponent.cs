@@ -23,9 +23,9 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
 
         public PagingHelper<AssessmentCriteria> GetPagedCriterias(int currentPage, int pageSize, string assessmentLocationId)
         {
-            // Criteria marked Deleted are left out; all other statuses are listed, ordered by
+            // Cancelled criteria are left out; all other statuses are listed, ordered by
             // Criteria_Order before paging.
-            var criteria = _unitOfWork.Repository.Get<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(assessmentLocationId, StringComparison.OrdinalIgnoreCase) && x.Status != (int)AssessmentCriteriaStatus.Deleted).OrderBy(x => x.Criteria_Order);
+            var criteria = _unitOfWork.Repository.Get<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(assessmentLocationId, StringComparison.OrdinalIgnoreCase) && x.Status != (int)AssessmentCriteriaStatus.Cancelled).OrderBy(x => x.Criteria_Order);
             
             criteria.ForEach(
                 y =>
@@ -53,8 +53,8 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
         }
 
         /// <summary>
-        /// Toggles between Not Assessed and Draft. Draft or Assessed becomes Not Assessed; Not
-        /// Assessed becomes Draft. Any other status is returned unchanged without a commit.
+        /// Toggles between Not Assessed and New. New or Completed becomes Not Assessed; Not
+        /// Assessed becomes New. Any other status is returned unchanged without a commit.
         /// </summary>
         public int UpdateAssessmentCriteriaStatus(string id)
         {
@@ -65,11 +65,11 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
                 var assessmentCriteria = _unitOfWork.Repository.FindBy<AssessmentCriteria>(id);
                 if (assessmentCriteria == null) { throw new RecordNotFoundException(string.Format("Assessment criteria with id {0} is not found.", id)); }
 
-                if (assessmentCriteria.Status.MatchAny((int)AssessmentCriteriaStatus.Draft, (int)AssessmentCriteriaStatus.Assessed))
+                if (assessmentCriteria.Status.MatchAny((int)AssessmentCriteriaStatus.New, (int)AssessmentCriteriaStatus.Completed))
                 {
-                    // A criteria cannot be set Not Assessed while any sampling under it is Draft
-                    // or Assessed.
-                    var isAssessmentCriteriaAssess = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(id, StringComparison.OrdinalIgnoreCase) && (x.Status == (int)AssessmentSamplingStatus.Draft || x.Status == (int)AssessmentSamplingStatus.Assessed));
+                    // A criteria cannot be set Not Assessed while any sampling under it is Pending
+                    // or Completed.
+                    var isAssessmentCriteriaAssess = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(id, StringComparison.OrdinalIgnoreCase) && (x.Status == (int)AssessmentSamplingStatus.Pending || x.Status == (int)AssessmentSamplingStatus.Completed));
                     if (isAssessmentCriteriaAssess)
                     {
                         throw new InvalidOperationException("Unable to set criteria as Not Assessed as you had created sampling under this criteria.");
@@ -80,15 +80,15 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
                 }
                 else if (assessmentCriteria.Status == (int) AssessmentCriteriaStatus.NotAssessed)
                 {
-                    // Reopening a criteria also moves its location back to Draft, when the
+                    // Reopening a criteria also moves its location back to Pending, when the
                     // location is found, in the same commit.
-                    assessmentCriteria.Status = (int) AssessmentCriteriaStatus.Draft;
+                    assessmentCriteria.Status = (int) AssessmentCriteriaStatus.New;
 
                     //update back the location status
                     var assessmentLocation = _unitOfWork.Repository.FindBy<AssessmentLocation>(assessmentCriteria.AssessmentLocation_Id);
                     if (assessmentLocation != null)
                     {
-                        assessmentLocation.Status = (int) AssessmentLocationStatus.Draft;
+                        assessmentLocation.Status = (int) AssessmentLocationStatus.Pending;
                     }
                     _unitOfWork.Commit();
                 }
@@ -98,7 +98,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
         }
 
         /// <summary>
-        /// Share of Yes answers over all Yes and No answers across non-deleted clauses of every
+        /// Share of Yes answers over all Yes and No answers across non-cancelled clauses of every
         /// sampling under the criteria, as a fraction from 0 to 1. Example: Yes sums to 6 and No to
         /// 2, giving 6 / 8 = 0.75.
         /// </summary>
@@ -110,7 +110,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
             if (listSamplingId != null && listSamplingId.Count > 0)
             {
                 // Clauses are matched to samplings by id, ignoring case.
-                var listAuditClauses = _unitOfWork.Repository.Get<AssessmentClause>(x => x.Status != (int) AssessmentClauseStatus.Deleted).Where(x => listSamplingId.Any(sampling => sampling.Equals(x.AssessmentSampling_Id, StringComparison.OrdinalIgnoreCase))).ToList();
+                var listAuditClauses = _unitOfWork.Repository.Get<AssessmentClause>(x => x.Status != (int) AssessmentClauseStatus.Cancelled).Where(x => listSamplingId.Any(sampling => sampling.Equals(x.AssessmentSampling_Id, StringComparison.OrdinalIgnoreCase))).ToList();
                 if (listAuditClauses != null && listAuditClauses.Count > 0)
                 {
                     var sumAuditActionYes = Convert.ToDecimal(listAuditClauses.Sum(c => c.AuditActionYes));
@@ -127,8 +127,8 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
         }
 
         /// <summary>
-        /// Recomputes status from samplings: Draft while any sampling is Draft, otherwise Assessed.
-        /// Not Assessed and Deleted criteria are left alone.
+        /// Recomputes status from samplings: New while any sampling is Pending, otherwise Completed.
+        /// Not Assessed and Cancelled criteria are left alone.
         /// </summary>
         public void UpdateCriteriaStatus(string criteriaId)
         {
@@ -137,17 +137,17 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
                 var criteria = _unitOfWork.Repository.FindBy<AssessmentCriteria>(criteriaId);
                 if (criteria == null) { throw new RecordNotFoundException(string.Format("Assessment criteria with id {0} is not found.", criteriaId)); }
 
-                if (!criteria.Status.MatchAny((int)AssessmentCriteriaStatus.NotAssessed, (int)AssessmentCriteriaStatus.Deleted))
+                if (!criteria.Status.MatchAny((int)AssessmentCriteriaStatus.NotAssessed, (int)AssessmentCriteriaStatus.Cancelled))
                 {
-                    var isAssessed = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.OrdinalIgnoreCase) && x.Status == (int)AssessmentSamplingStatus.Draft);
+                    var isAssessed = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.OrdinalIgnoreCase) && x.Status == (int)AssessmentSamplingStatus.Pending);
 
                     if (isAssessed)
                     {
-                        criteria.Status = (int)AssessmentCriteriaStatus.Draft;
+                        criteria.Status = (int)AssessmentCriteriaStatus.New;
                     }
                     else
                     {
-                        criteria.Status = (int)AssessmentCriteriaStatus.Assessed;
+                        criteria.Status = (int)AssessmentCriteriaStatus.Completed;
                     }
                         
                     // The location status is refreshed after the criteria status changes, before

@@ -40,7 +40,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
 
                 // Completion is refused while any criteria is still Pending. With no criteria at
                 // all, this check passes and the location is completed.
-                if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(location.Id, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.Draft))
+                if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(location.Id, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.New))
                     throw new InvalidOperationException("Unable to complete assessment as there are criterias pending assessment.");
 
                 location.Status = (int)AssessmentLocationStatus.Completed;
@@ -83,7 +83,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                     Criteria_IsDocumentReview = c.IsDocumentReview,
                     Criteria_Title = c.Title,
                     Criteria_Order = c.Order,
-                    Status = (int)AssessmentCriteriaStatus.Draft,
+                    Status = (int)AssessmentCriteriaStatus.New,
                     AssessmentPlan_Id = schedule.AssessmentPlan_Id,
                 }
             );
@@ -254,7 +254,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                 // Completed.
                 if (location.Status != (int)AssessmentLocationStatus.Cancelled)
                 {
-                    if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(locationId, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.Draft))
+                    if (_unitOfWork.Repository.GetExists<AssessmentCriteria>(x => x.AssessmentLocation_Id.Equals(locationId, StringComparison.InvariantCultureIgnoreCase) && x.Status == (int)AssessmentCriteriaStatus.New))
                     {
                         location.Status = (int)AssessmentLocationStatus.Pending;
                     }

@@ -45,7 +45,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
 
         public void DeleteAssessmentPlan(string id)
         {
-            var imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Image);
+            var imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Images);
 
             using (_unitOfWork.DbTransaction)
             {

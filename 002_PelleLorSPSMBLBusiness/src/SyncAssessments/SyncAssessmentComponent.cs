@@ -54,8 +54,8 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
         {
             using (var trans = _unitOfWork.DbTransaction)
             {
-                // Plans already marked Viewed_Submitted are deleted before any status changes. A
-                // plan flagged Viewed_Submitted in this sync is therefore kept locally until the
+                // Plans already marked Removed are deleted before any status changes. A
+                // plan flagged Removed in this sync is therefore kept locally until the
                 // next AddAssessments call.
                 RemoveSubmittedAssessments();
                 UpdateSubmittedAssessmentStatus(dict, listExistingPlanId, userId);
@@ -176,26 +176,26 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
                     listSubmittedPlan.Any(planId => planId.Equals(x.Id, StringComparison.OrdinalIgnoreCase))).ToList();
 
                 // Plans still pending but no longer in the submitted list fall back to
-                // SupervisorAssigned. Plans whose local status is already Submitted are left
+                // PendingAssessment. Plans whose local status is already PendingUpload are left
                 // unchanged.
-                var listOtherAssmnt = listAssmntPlan.Where(x => x.Status != (int)AssessmentPlanStatus.Submitted)
+                var listOtherAssmnt = listAssmntPlan.Where(x => x.Status != (int)AssessmentPlanStatus.PendingUpload)
                     .Except(listSubmittedAssmntByAssignedUser).ToList();
 
                 listSubmittedAssmntByAssignedUser.ForEach(x =>
                 {
-                    x.Status = (int)AssessmentPlanStatus.Viewed_Submitted;
+                    x.Status = (int)AssessmentPlanStatus.Removed;
                 });
 
                 listOtherAssmnt.ForEach(x =>
                 {
-                    x.Status = (int)AssessmentPlanStatus.SupervisorAssigned;
+                    x.Status = (int)AssessmentPlanStatus.PendingAssessment;
                 });
             }
         }
 
         private void RemoveSubmittedAssessments()
         {
-            var listPlans = _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int)AssessmentPlanStatus.Viewed_Submitted).Select(x => x.Id);
+            var listPlans = _unitOfWork.Repository.Get<AssessmentPlan>(x => x.Status == (int)AssessmentPlanStatus.Removed).Select(x => x.Id);
 
             foreach (string planId in listPlans)
             {
@@ -264,7 +264,7 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
 
         private async Task AddClauseImages(AssessmentClauseImage obj)
         {
-            var storagePath = FileHelper.GetFileStoragePath(FileStoragePath.Assessment);
+            var storagePath = FileHelper.GetFileStoragePath(FileStoragePath.Images);
             // Rows are matched on the image's own id, not its plan. A re-sent image first has its
             // old file deleted and its row dropped before the new download.
             var listImage = _unitOfWork.Repository.Get<AssessmentClauseImage>(x => x.Id.Equals(obj.Id, StringComparison.OrdinalIgnoreCase));
@@ -280,7 +280,7 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
             // same millisecond.
             var mobileImgName = $"{obj.AssessmentClause_Id}_{DateTime.UtcNow:ddMMyyHHmmssfff}_{obj.Id}";
             var ext = Path.GetExtension(obj.ImageName);
-            var imagePath = await FileHelper.DownloadFile(obj.ImagePath, mobileImgName, ext, FileStoragePath.Assessment);
+            var imagePath = await FileHelper.DownloadFile(obj.ImagePath, mobileImgName, ext, FileStoragePath.Images);
 
             obj.MobileImageName = mobileImgName;
             // Only the file name is stored. The storage folder is added back with Path.Combine
@@ -312,7 +312,7 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
 
         private void RemoveAssessmentClauseImages(string planId)
         {
-            var storagePath = FileHelper.GetFileStoragePath(FileStoragePath.Assessment);
+            var storagePath = FileHelper.GetFileStoragePath(FileStoragePath.Images);
             var listImages = _unitOfWork.Repository.Get<AssessmentClauseImage>(x => x.AssessmentPlan_Id.Equals(planId, StringComparison.OrdinalIgnoreCase));
             foreach (var image in listImages)
             {

@@ -113,7 +113,7 @@ namespace PelleLor.SPS.MBL.Business.SyncMaintenanceLists
 
             try
             {
-                var localReferencePath = await FileHelper.DownloadFile(cloudReferenceUrl, name, extension, FileStoragePath.References, "");
+                var localReferencePath = await FileHelper.DownloadFile(cloudReferenceUrl, name, extension, FileStoragePath.Documents, "");
                 // Every reference whose plain URL matches, ignoring case, gets the same local file
                 // name; each task handles only its own URL's group.
                 listReferences.Where(x => x.Url.ToPlainUrl().Equals(cloudReferenceUrl, System.StringComparison.OrdinalIgnoreCase))
@@ -154,7 +154,7 @@ namespace PelleLor.SPS.MBL.Business.SyncMaintenanceLists
                 .Where(x => !string.IsNullOrEmpty(x.LocalUrl) && !listUsedRefLocalName.Any(usedUrl => usedUrl.Equals(x.LocalUrl, System.StringComparison.OrdinalIgnoreCase))).Select(x => x.LocalUrl).Distinct().ToList();
             foreach (var stringLocalFileName in listUnusedRefLocalName)
             {
-                FileHelper.DeleteFile(Path.Combine(FileHelper.GetFileStoragePath(FileStoragePath.References), stringLocalFileName));
+                FileHelper.DeleteFile(Path.Combine(FileHelper.GetFileStoragePath(FileStoragePath.Documents), stringLocalFileName));
             }
             // The rows are removed only after the files are deleted, because the file names are
             // read from these rows.

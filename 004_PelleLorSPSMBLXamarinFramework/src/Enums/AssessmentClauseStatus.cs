@@ -7,9 +7,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
     {
         Pending = 1,
         Completed = 2,
-        Cancelled = 3,
-        // The names the business components use for the same values.
-        Generated = 1,
-        Deleted = 3
+        Cancelled = 3
     }
 }

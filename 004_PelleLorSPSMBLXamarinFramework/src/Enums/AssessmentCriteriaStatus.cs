@@ -8,10 +8,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
         New = 1,
         Completed = 2,
         NotAssessed = 3,
-        Cancelled = 4,
-        // The names the business components use for the same values.
-        Draft = 1,
-        Assessed = 2,
-        Deleted = 4
+        Cancelled = 4
     }
 }

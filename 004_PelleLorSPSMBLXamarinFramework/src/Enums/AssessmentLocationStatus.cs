@@ -7,8 +7,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
     {
         Pending = 1,
         Completed = 2,
-        Cancelled = 3,
-        // The names the business components use for the same values.
-        Draft = 1
+        Cancelled = 3
     }
 }

@@ -16,10 +16,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
         Error = 9,
         PendingCompilationAmendment = 10,
         PendingUpload = 11,
-        Removed = 12,
-        // The sync's names: still assigned (pending), sent up (pending upload), submitted on the web (removed).
-        SupervisorAssigned = 2,
-        Submitted = 11,
-        Viewed_Submitted = 12
+        Removed = 12
     }
 }

@@ -8,18 +8,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Enums
         PopAsync,
         PopToDestinationAsync,
         PopToRootAsync,
-        PushAsync,
-        // The names App.NavigatePage branches on, and the names its callers pass.
-        CurrentPage = PopAsync,
-        Destination = PopToDestinationAsync,
-        PushPage = PushAsync,
-        TopPage,
-        NavigationSetPage = TopPage,
-        NavigationPush = PushPage,
-        NavigationReplace = Destination,
-        Push = PushPage,
-        Forward = PushPage,
-        PopToRoot = TopPage,
-        PopModal = CurrentPage
+        PushAsync
     }
 }

@@ -8,12 +8,6 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
         Images,
         ImagesTemp,
         Documents,
-        Databases,
-        // The names the callers use for the images and documents folders.
-        Image = Images,
-        Assessment = Images,
-        SPS = Images,
-        References = Documents,
-        DocumentFileStorage = Documents
+        Databases
     }
 }

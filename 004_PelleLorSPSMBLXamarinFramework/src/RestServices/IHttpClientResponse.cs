@@ -7,13 +7,10 @@ namespace PelleLor.SPS.MBL.XamarinFramework.RestServices
     /// </summary>
     public enum HttpMethods
     {
-        GET,
-        POST,
-        PUT,
-        DELETE,
-        // The names the callers use.
-        Get = GET,
-        Post = POST
+        Get,
+        Post,
+        Put,
+        Delete
     }
 
     /// <summary>

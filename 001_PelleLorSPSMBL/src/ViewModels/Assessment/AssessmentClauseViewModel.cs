@@ -89,7 +89,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
         private void ConvertToModel(List<AssessmentClause> assessmentClauses)
         {
-            var documentStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.DocumentFileStorage);
+            var documentStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Documents);
 
             // Sorts after converting, so order follows Clause_Order on the view model rather than
             // the order the component returns rows in.
@@ -357,7 +357,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 // Assumes the selected id still exists; a null result would fail when its Id is
                 // read below.
                 var assessmentClause = _assessmentClauseComponent.GetAssessmentClauseByClauseId(SelectedAssessmentClauseId);
-                var documentStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.DocumentFileStorage);
+                var documentStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Documents);
                 AssessmentClauses.ForEach(x =>
                     {
                         if (x.Id.Equals(assessmentClause.Id, StringComparison.OrdinalIgnoreCase))

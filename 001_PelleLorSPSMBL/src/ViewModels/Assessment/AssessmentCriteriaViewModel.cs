@@ -179,7 +179,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 CriteriaModel  item = sender as CriteriaModel;
                 this.SelectedAssessmentCriteriaId = item.Id;
-                await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.Forward, typeof(Views.AssessmentPlan.AssessmentSampling), PlanId, ProcessId, TaskId, ScheduleId, this._assessmentLocationTitle, item);
+                await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.PushAsync, typeof(Views.AssessmentPlan.AssessmentSampling), PlanId, ProcessId, TaskId, ScheduleId, this._assessmentLocationTitle, item);
             }
             catch (Exception ex)
             {

@@ -197,7 +197,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 LocationViewModel selectedAssessmentLocation = sender as LocationViewModel;
 
-                await Views.Shared.App.NavigatePage(NavigationMethod.Push, typeof(Views.AssessmentPlan.AssessmentCriteriaListing), PlanId, ProcessId, TaskId, ScheduleId, selectedAssessmentLocation.Id, selectedAssessmentLocation.Location_Title);
+                await Views.Shared.App.NavigatePage(NavigationMethod.PushAsync, typeof(Views.AssessmentPlan.AssessmentCriteriaListing), PlanId, ProcessId, TaskId, ScheduleId, selectedAssessmentLocation.Id, selectedAssessmentLocation.Location_Title);
             }
             catch (Exception ex)
             {
@@ -252,7 +252,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
                             await DialogBox.AlertAsync("Submit Assessment", "Internet connection is unavailable. Please use the 'Upload' function to upload assessments with 'Pending Upload' status to the Web application.", null, "OK");
 
-                            await App.NavigatePage(NavigationMethod.PopToRoot);
+                            await App.NavigatePage(NavigationMethod.PopToRootAsync);
                         }
                         else
                         {
@@ -271,7 +271,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
                                 await DialogBox.AlertAsync("Submit Assessment", "Assessment has been successfully submitted to Web application.", null, "OK");
 
-                                await App.NavigatePage(NavigationMethod.PopToRoot);
+                                await App.NavigatePage(NavigationMethod.PopToRootAsync);
                             }
                             else if (syncResult == 3)
                             {

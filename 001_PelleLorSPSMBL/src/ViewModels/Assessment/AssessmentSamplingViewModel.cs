@@ -83,7 +83,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     try
                     {
                         SamplingModel  model = sender as SamplingModel;
-                        await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.Forward, typeof(Views.AssessmentPlan.AssessmentClause), PlanId,ProcessId,TaskId,ScheduleId, model.Id, _assessmentLocationTitle);
+                        await App.NavigatePage(XamarinFramework.Enums.NavigationMethod.PushAsync, typeof(Views.AssessmentPlan.AssessmentClause), PlanId,ProcessId,TaskId,ScheduleId, model.Id, _assessmentLocationTitle);
                     }
                     catch (Exception ex)
                     {

@@ -69,7 +69,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
         private void ConvertToModel(IEnumerable<AssessmentClauseImage> images)
         {
-            string imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.SPS);
+            string imageStoragePath = FileHelper.GetFileStoragePath(FileStoragePath.Images);
             // Each loaded image gets a new ModelId, which the selection, preview and delete code
             // use to identify entries. Stored images keep their Id, so they are never uploaded
             // again.
@@ -589,7 +589,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 if (!string.IsNullOrEmpty(fileNameToDelete))
                 {
-                    string path = FileHelper.GetFileStoragePath(FileStoragePath.SPS);
+                    string path = FileHelper.GetFileStoragePath(FileStoragePath.Images);
                     FileHelper.DeleteFile(System.IO.Path.Combine(path, fileNameToDelete));
                 }
                 DialogBox.Alert("Error", "Failed to upload image(s), please retry.\n\nIf this error persists, please report to system administrator.", ex);

@@ -176,7 +176,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     await App.MasterDetail.Detail.Navigation.PopPopupAsync();
                     // Closes the popup, then pushes a fresh page so the list reflects the synced
                     // data.
-                    await App.NavigatePage(NavigationMethod.Push, null);
+                    await App.NavigatePage(NavigationMethod.PushAsync, null);
                 }
             }
             catch (HttpRequestException)
@@ -228,7 +228,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     }
                     UserDialogs.Instance.HideLoading();
                     await App.MasterDetail.Detail.Navigation.PopPopupAsync();
-                    await App.NavigatePage(NavigationMethod.Push, null);
+                    await App.NavigatePage(NavigationMethod.PushAsync, null);
                 }
             }
             catch (Exception ex) when (ex is HttpRequestException)

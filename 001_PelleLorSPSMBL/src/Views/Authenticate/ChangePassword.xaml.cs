@@ -128,7 +128,7 @@ namespace PelleLor.SPS.MBL.Views.Authenticate
 
 		async void btnClose_Clicked(object sender, EventArgs e)
 		{
-			await App.NavigatePage(NavigationMethod.PopModal, null);
+			await App.NavigatePage(NavigationMethod.PopAsync, null);
 		}
 	}
 }

@@ -163,20 +163,20 @@ namespace PelleLor.SPS.MBL.Views.Shared
                 var destPage = pageType.CreateInstance(param) as Page;
                 MasterDetail.Detail = new NavigationPage(destPage);
             }
-            else if (method == NavigationMethod.CurrentPage)
+            else if (method == NavigationMethod.PopAsync)
             {
                 await currentPage.PopAsync();
             }
-            else if (method == NavigationMethod.Destination)
+            else if (method == NavigationMethod.PopToDestinationAsync)
             {
                 PopToDestination(pageType, currentPage);
             }
-            else if (method == NavigationMethod.TopPage)
+            else if (method == NavigationMethod.PopToRootAsync)
             {
                 var destPage = pageType.CreateInstance(param) as Page;
                 MasterDetail.Detail = new NavigationPage(destPage);
             }
-            else if (method == NavigationMethod.PushPage)
+            else if (method == NavigationMethod.PushAsync)
             {
                 var destPage = pageType.CreateInstance(param) as Page;
                 await currentPage.PushAsync(destPage);
