@@ -51,7 +51,7 @@ namespace SpsDevice
 
         private static string FilePath => Path.Combine(Phone.StorageDir, "credential.json");
 
-        public void SaveAccountInfo(TokenResponse tokenReponse) => Change(s => s.Account = tokenReponse);
+        public void SaveAccountInfo(TokenResponse tokenResponse) => Change(s => s.Account = tokenResponse);
         public TokenResponse GetAccountInfo() => Read().Account;
         public void DeleteAccountInfo() => Change(s => s.Account = null);
         public void SaveFirebaseToken(string token) => Change(s => s.FirebaseToken = token);

@@ -7,7 +7,7 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Dependencies
     /// </summary>
     public interface ICredential
     {
-        void SaveAccountInfo(TokenResponse tokenReponse);
+        void SaveAccountInfo(TokenResponse tokenResponse);
         TokenResponse GetAccountInfo();
         void DeleteAccountInfo();
         void SaveFirebaseToken(string token);

@@ -54,8 +54,7 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
             var connectivity = CrossConnectivity.Current;
             var remoteReachable = await connectivity.IsRemoteReachable("www.google.com", 80, 1500);
 
-            var result = connectivity.IsConnected && remoteReachable;
-            return result;
+            return connectivity.IsConnected && remoteReachable;
         }
 
         public static bool IsValidUrl(string url)
@@ -69,7 +68,7 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
         /// passed by ref so the caller's bound fields change in place.
         /// </summary>
         public static void AutoCompleteHideShow<T, E>(TextChangedEventArgs e, ref bool isValueSelected, ref E selectedValue, List<T> allValue,
-            ref List<T> availableValueToSelect, Func<T, bool> searchWildCardPredice, ref bool isSelectionContainerVisible,
+            ref List<T> availableValueToSelect, Func<T, bool> searchWildCardPredicate, ref bool isSelectionContainerVisible,
             ref double selectionContainerHeight, double rowHeight, string emptyMessage = "") where T : ISelectMultiple, new()
         {
             // Text set to null counts as empty.
@@ -94,7 +93,7 @@ namespace PelleLor.SPS.MBL.XamarinFramework.Helpers
                 // for changed text.
                 selectedValue = default(E);
 
-                availableValueToSelect = allValue.Where(searchWildCardPredice).ToList();
+                availableValueToSelect = allValue.Where(searchWildCardPredicate).ToList();
                 if (availableValueToSelect.Count() > 0)
                 {
                     ShowLocationAutoComplete<T>(ref availableValueToSelect, ref isSelectionContainerVisible, ref selectionContainerHeight, rowHeight);
