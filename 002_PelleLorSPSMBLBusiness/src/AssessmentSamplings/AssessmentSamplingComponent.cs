@@ -184,7 +184,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 				listClause.Add(assessmentClause);
 
 				//add visual inspection for a clause
-				var listVisInspect = _unitOfWork.MaintenanceListRepository.GetVisualInsepctions(assessPlan.MaintenanceListInstance_Id, clause.Id);
+				var listVisInspect = _unitOfWork.MaintenanceListRepository.GetVisualInspections(assessPlan.MaintenanceListInstance_Id, clause.Id);
 				if (listVisInspect.Count() > 0)
 				{
 					foreach (var visInspect in listVisInspect)

@@ -4,6 +4,7 @@ using System.Linq;
 
 using Realms;
 
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Repositories;
 using System.Reflection;
 
@@ -274,7 +275,7 @@ namespace PelleLor.SPS.MBL.Repository.Entities
         /// Starting at 1 means a new unmanaged criterion reports Status 1 until it is set. The copy
         /// step skips only 0, so this 1 is always written.
         /// </summary>
-        private int _Status = 1;
+        private int _Status = (int)AssessmentCriteriaStatus.New;
 
 		/// <summary>
 		/// Gets or sets an attachment percentage.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Realms;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Repositories;
 
 namespace PelleLor.SPS.MBL.Repository.Entities
@@ -11,7 +12,7 @@ namespace PelleLor.SPS.MBL.Repository.Entities
     /// </summary>
     public class AssessmentSampling : RealmObject, IAssessmentEntity
     {
-        #region List of Properpties
+        #region List of Properties
         [PrimaryKey]
         public string Id { get; set; }
         public DateTimeOffset CreatedOn { get; set; }
@@ -38,9 +39,9 @@ namespace PelleLor.SPS.MBL.Repository.Entities
         #region List of assigned properties
         public AssessmentSampling()
         {
-            // New samplings start with status 1 and a non-null title, so saving without setting
+            // New samplings start Pending with a non-null title, so saving without setting
             // them still yields these values.
-            Status = 1;
+            Status = (int)AssessmentSamplingStatus.Pending;
             Title = string.Empty;
         }
         #endregion

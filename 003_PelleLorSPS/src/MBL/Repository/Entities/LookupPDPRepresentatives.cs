@@ -11,7 +11,7 @@ namespace PelleLor.SPS.MBL.Repository.Entities
     /// </summary>
     public class LookupPDPRepresentatives : RealmObject, IAssessmentEntity
     {
-        #region List of Properpties
+        #region List of Properties
         [PrimaryKey]
         public string Id { get; set; }
         public DateTimeOffset CreatedOn { get; set; }

@@ -31,7 +31,7 @@ namespace PelleLor.SPS.MBL.Repository.Repositories
             return Get<Clause>(x => x.MaintenanceListInstance_Id.Equals(maintenanceListInstanceId, StringComparison.OrdinalIgnoreCase) && x.Criteria_Id.Equals(criteriaId, StringComparison.OrdinalIgnoreCase));
         }
 
-        public List<VisualInspection> GetVisualInsepctions(string maintenanceListInstanceId, string clauseId)
+        public List<VisualInspection> GetVisualInspections(string maintenanceListInstanceId, string clauseId)
         {
             return Get<VisualInspection>(x => x.MaintenanceListInstance_Id.Equals(maintenanceListInstanceId, StringComparison.OrdinalIgnoreCase) && x.Clause_Id.Equals(clauseId, StringComparison.OrdinalIgnoreCase));
         }

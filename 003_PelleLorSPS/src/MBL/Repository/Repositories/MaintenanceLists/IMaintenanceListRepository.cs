@@ -19,7 +19,7 @@ namespace PelleLor.SPS.MBL.Repository.Repositories.MaintenanceLists
 
         List<Clause> GetClauses(string maintenanceListInstanceId, string criteriaId);
 
-        List<VisualInspection> GetVisualInsepctions(string maintenanceListInstanceId, string clauseId);
+        List<VisualInspection> GetVisualInspections(string maintenanceListInstanceId, string clauseId);
         List<Reference> GetReferences(string maintenanceListInstanceId, string clauseId);
 
     }
