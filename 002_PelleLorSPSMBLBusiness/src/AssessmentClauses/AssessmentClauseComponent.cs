@@ -4,6 +4,7 @@ using System.Linq;
 using PelleLor.SPS.MBL.Business.AssessmentClauseImages;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.UnitOfWork;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 
 namespace PelleLor.SPS.MBL.Business.AssessmentClauses
@@ -65,7 +66,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentClauses
                 assessmentClause.Findings = finding;
                 if (assessmentClause.AuditActionNo == 1)
                 {
-                    assessmentClause.Status = (int)AuditAction.Create(assessmentClause.Id, string.IsNullOrEmpty(finding) ? 3 : 2).Status;
+                    assessmentClause.Status = (int)AuditAction.Create(assessmentClause.Id, string.IsNullOrEmpty(finding) ? (int)AuditActionOption.NoWithoutFindings : (int)AuditActionOption.No).Status;
                 }
                 _unitOfWork.Commit();
             }

@@ -59,21 +59,21 @@ namespace PelleLor.SPS.MBL.Business.AssessmentClauses
             }
             switch (auditAction)
             {
-                case 1:
+                case (int)AuditActionOption.Yes:
                     _auditActionYes = 1;
                     _status = AssessmentClauseStatus.Completed;
                     break;
-                case 2:
+                case (int)AuditActionOption.No:
                     _auditActionNo = 1;
                     _status = AssessmentClauseStatus.Completed;
                     break;
                 // Scores the same as a plain no, but marks the clause Pending instead of
                 // Completed.
-                case 3:
+                case (int)AuditActionOption.NoWithoutFindings:
                     _auditActionNo = 1;
                     _status = AssessmentClauseStatus.Pending;
                     break;
-                case 4:
+                case (int)AuditActionOption.NotAvailable:
                     _auditActionNotAvailable = 1;
                     _status = AssessmentClauseStatus.Completed;
                     break;

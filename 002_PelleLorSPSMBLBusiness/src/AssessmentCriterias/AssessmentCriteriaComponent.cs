@@ -69,8 +69,8 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
                 {
                     // A criteria cannot be set Not Assessed while any sampling under it is Pending
                     // or Completed.
-                    var isAssessmentCriteriaAssess = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(id, StringComparison.OrdinalIgnoreCase) && (x.Status == (int)AssessmentSamplingStatus.Pending || x.Status == (int)AssessmentSamplingStatus.Completed));
-                    if (isAssessmentCriteriaAssess)
+                    var hasSampling = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(id, StringComparison.OrdinalIgnoreCase) && (x.Status == (int)AssessmentSamplingStatus.Pending || x.Status == (int)AssessmentSamplingStatus.Completed));
+                    if (hasSampling)
                     {
                         throw new InvalidOperationException("Unable to set criteria as Not Assessed as you had created sampling under this criteria.");
                     }
@@ -104,7 +104,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
         /// </summary>
         private decimal CalculateCriteriaPercentage(string assessmentCriteriaId)
         {
-            var percetage = 0.0m;
+            var percentage = 0.0m;
             var listSamplingId = _unitOfWork.Repository.Get<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(assessmentCriteriaId, StringComparison.OrdinalIgnoreCase)).Select(x => x.Id).ToList();
 
             if (listSamplingId != null && listSamplingId.Count > 0)
@@ -119,11 +119,11 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
 
                     // When every clause has zero Yes and zero No, the result is 0 rather than a
                     // division by zero.
-                    percetage = totalSum > 0 ? sumAuditActionYes/totalSum : Decimal.Zero;
+                    percentage = totalSum > 0 ? sumAuditActionYes/totalSum : Decimal.Zero;
                 }
             }
 
-            return percetage;
+            return percentage;
         }
 
         /// <summary>
@@ -139,9 +139,9 @@ namespace PelleLor.SPS.MBL.Business.AssessmentCriterias
 
                 if (!criteria.Status.MatchAny((int)AssessmentCriteriaStatus.NotAssessed, (int)AssessmentCriteriaStatus.Cancelled))
                 {
-                    var isAssessed = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.OrdinalIgnoreCase) && x.Status == (int)AssessmentSamplingStatus.Pending);
+                    var hasPendingSampling = _unitOfWork.Repository.GetExists<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.OrdinalIgnoreCase) && x.Status == (int)AssessmentSamplingStatus.Pending);
 
-                    if (isAssessed)
+                    if (hasPendingSampling)
                     {
                         criteria.Status = (int)AssessmentCriteriaStatus.New;
                     }

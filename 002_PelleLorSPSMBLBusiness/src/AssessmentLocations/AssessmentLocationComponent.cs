@@ -119,21 +119,20 @@ namespace PelleLor.SPS.MBL.Business.AssessmentLocations
                 var assessmentLocation = _unitOfWork.Repository.FindBy<AssessmentLocation>(id);
                 // Each level of children is loaded and attached before any status changes, so the
                 // loops below see the whole tree: criteria, then samplings, then clauses, then
-                // clause images. The cast to IList assumes Get returns a list type; any other type
-                // throws InvalidCastException.
-                assessmentLocation.AssessmentCriteria = (IList<AssessmentCriteria>)_unitOfWork.Repository.Get<AssessmentCriteria>(a => a.AssessmentLocation_Id.Equals(assessmentLocation.Id, StringComparison.InvariantCultureIgnoreCase));
+                // clause images.
+                assessmentLocation.AssessmentCriteria = _unitOfWork.Repository.Get<AssessmentCriteria>(a => a.AssessmentLocation_Id.Equals(assessmentLocation.Id, StringComparison.InvariantCultureIgnoreCase));
 
                 assessmentLocation.AssessmentCriteria.ForEach(a =>
                 {
-                    a.AssessmentSampling = (IList<AssessmentSampling>)_unitOfWork.Repository.Get<AssessmentSampling>(y => y.AssessmentCriteria_Id.Equals(a.Id, StringComparison.InvariantCultureIgnoreCase));
+                    a.AssessmentSampling = _unitOfWork.Repository.Get<AssessmentSampling>(y => y.AssessmentCriteria_Id.Equals(a.Id, StringComparison.InvariantCultureIgnoreCase));
 
                     a.AssessmentSampling.ForEach(b =>
                     {
-                        b.AssessmentClause = (IList<AssessmentClause>)_unitOfWork.Repository.Get<AssessmentClause>(y => y.AssessmentSampling_Id.Equals(b.Id, StringComparison.InvariantCultureIgnoreCase));
+                        b.AssessmentClause = _unitOfWork.Repository.Get<AssessmentClause>(y => y.AssessmentSampling_Id.Equals(b.Id, StringComparison.InvariantCultureIgnoreCase));
 
                         b.AssessmentClause.ForEach(c =>
                         {
-                            c.AssessmentClauseImage = (IList<AssessmentClauseImage>)_unitOfWork.Repository.Get<AssessmentClauseImage>(y => y.AssessmentClause_Id.Equals(c.Id, StringComparison.InvariantCultureIgnoreCase));
+                            c.AssessmentClauseImage = _unitOfWork.Repository.Get<AssessmentClauseImage>(y => y.AssessmentClause_Id.Equals(c.Id, StringComparison.InvariantCultureIgnoreCase));
                         });
                     });
                 });

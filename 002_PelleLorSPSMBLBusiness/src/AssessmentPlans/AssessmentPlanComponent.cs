@@ -104,9 +104,9 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
 
         public List<AssessmentPlan> GetListAssessmentPlanByUserId(string userId)
         {
-            var schedules = _unitOfWork.Repository.GetAll<AssessmentPlan>().ToList();
+            var plans = _unitOfWork.Repository.GetAll<AssessmentPlan>().ToList();
 
-            schedules.ForEach(x =>
+            plans.ForEach(x =>
             {
                 // Every plan in the store is loaded and given its schedules before filtering, so
                 // the cost grows with all plans, not just this user's.
@@ -116,7 +116,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentPlans
             // Plans with no schedule for this user are dropped. The result is newest DateFrom
             // first, and InternalReferenceNo ascending when dates are equal. For example, two
             // plans from the same day with references "A2" and "A1" come back as A1, then A2.
-            return schedules.Where(x => x.AssessmentSchedule.Any(y => string.Equals(y.UserProfile_Id, userId, StringComparison.OrdinalIgnoreCase))).OrderByDescending(x => x.DateFrom).ThenBy(x => x.InternalReferenceNo).ToList();
+            return plans.Where(x => x.AssessmentSchedule.Any(y => string.Equals(y.UserProfile_Id, userId, StringComparison.OrdinalIgnoreCase))).OrderByDescending(x => x.DateFrom).ThenBy(x => x.InternalReferenceNo).ToList();
         }
 
         public AssessmentPlan GetAssessmentPlanById(string id)

@@ -2,6 +2,7 @@ using PelleLor.SPS.MBL.Business.AssessmentCriterias;
 using PelleLor.SPS.MBL.Business.MaintenanceLists;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Repository.UnitOfWork;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using System;
@@ -84,10 +85,10 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 
 		public PagingHelper<AssessmentSampling> GetPagedSamplings(int currentPage, int pageSize, string aCriteriaId)
 		{
-			// Samplings at status 3 are excluded, matching GetAssessmentSamplingByCriteria. Paging
+			// Cancelled samplings are excluded, matching GetAssessmentSamplingByCriteria. Paging
 			// is applied in memory over the list returned by Get.
 			return PagingHelper<AssessmentSampling>.GetPagedResult(
-				_unitOfWork.Repository.Get<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(aCriteriaId, StringComparison.InvariantCultureIgnoreCase) && x.Status != 3)
+				_unitOfWork.Repository.Get<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(aCriteriaId, StringComparison.InvariantCultureIgnoreCase) && x.Status != (int)AssessmentSamplingStatus.Cancelled)
 				.AsQueryable(), currentPage, pageSize);
 		}
 
@@ -178,7 +179,7 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 					AssessmentLocation_Title = assessLoc == null ? string.Empty : assessLoc.Location_Title,
 					AssessmentSampling_Title = aSamplingTitle,
 					AssessmentSampling_Id = assSampID,
-					Status = 1
+					Status = (int)AssessmentClauseStatus.Pending
 				};
 
 				listClause.Add(assessmentClause);
@@ -230,9 +231,9 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 				_unitOfWork.Repository.AddRange<AssessmentClauseVisualInspection>(listClauseVisualInspection);
 				_unitOfWork.Repository.AddRange<AssessmentClauseReference>(listClauseReference);
 
-				// Adding an empty sampling (all clauses status 1) marks the criterion back to 1,
+				// Adding an empty sampling (all clauses Pending) marks the criterion back to New,
 				// even if it was at another status before.
-				assessmentCriteria.Status = 1;
+				assessmentCriteria.Status = (int)AssessmentCriteriaStatus.New;
 
 				_unitOfWork.Commit();
 			}
@@ -247,21 +248,21 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 			using (_unitOfWork.DbTransaction)
 			{
 				var sampling = _unitOfWork.Repository.FindBy<AssessmentSampling>(samplingId);
-				// A sampling at status 3 is left unchanged, and its criterion is not recomputed.
+				// A cancelled sampling is left unchanged, and its criterion is not recomputed.
 				// FindBy returning null is not handled here and fails on this line.
-				if (sampling.Status != 3)
+				if (sampling.Status != (int)AssessmentSamplingStatus.Cancelled)
 				{
-					// A single clause still at status 1 keeps the sampling at 1. Otherwise it
-					// becomes 2, including when the sampling has no clauses at all.
+					// A single clause still Pending keeps the sampling Pending. Otherwise it
+					// becomes Completed, including when the sampling has no clauses at all.
 					if (_unitOfWork.Repository.GetExists<AssessmentClause>(x =>
 								x.AssessmentSampling_Id.Equals(samplingId, StringComparison.InvariantCultureIgnoreCase) &&
-								x.Status == 1))
+								x.Status == (int)AssessmentClauseStatus.Pending))
 					{ 
-						sampling.Status = 1;
+						sampling.Status = (int)AssessmentSamplingStatus.Pending;
 					}
 					else
 					{
-						sampling.Status = 2;
+						sampling.Status = (int)AssessmentSamplingStatus.Completed;
 					}
 
 					_assessmentCriteriaComponent.UpdateCriteriaStatus(sampling.AssessmentCriteria_Id);
@@ -272,8 +273,8 @@ namespace PelleLor.SPS.MBL.Business.AssessmentSamplings
 
 		public List<AssessmentSampling> GetAssessmentSamplingByCriteria(string criteriaId)
 		{
-            //excluding samplings with status 3
-			return _unitOfWork.Repository.Get<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.InvariantCultureIgnoreCase) && x.Status != 3);
+            //excluding cancelled samplings
+			return _unitOfWork.Repository.Get<AssessmentSampling>(x => x.AssessmentCriteria_Id.Equals(criteriaId, StringComparison.InvariantCultureIgnoreCase) && x.Status != (int)AssessmentSamplingStatus.Cancelled);
 		}
 	}
 }

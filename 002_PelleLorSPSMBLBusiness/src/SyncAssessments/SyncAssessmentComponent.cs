@@ -40,11 +40,11 @@ namespace PelleLor.SPS.MBL.Business.SyncAssessments
         {
             // The latest LastModifiedDate of the plan's schedules gives the plan's modification
             // time.
-            var obt = _unitOfWork.Repository.Get<AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(planId, StringComparison.OrdinalIgnoreCase)).OrderByDescending(x => x.LastModifiedDate).FirstOrDefault();
+            var latestSchedule = _unitOfWork.Repository.Get<AssessmentSchedule>(x => x.AssessmentPlan_Id.Equals(planId, StringComparison.OrdinalIgnoreCase)).OrderByDescending(x => x.LastModifiedDate).FirstOrDefault();
 
-            if (obt != null)
+            if (latestSchedule != null)
             {
-                if (obt.LastModifiedDate != null) return obt.LastModifiedDate.Value.DateTime;
+                if (latestSchedule.LastModifiedDate != null) return latestSchedule.LastModifiedDate.Value.DateTime;
             }
 
             return null;
