@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Threading.Tasks;
 using PelleLor.SPS.MBL.Managers;
 using PelleLor.SPS.MBL.XamarinFramework.Entities;
@@ -28,7 +29,7 @@ namespace PelleLor.SPS.MBL.Process
                 IHttpClientResponse<Guid> firebaseRegistration = await apiExecutor.ExecuteRequest<Guid>(HttpMethods.Post,
                "https://assessment-api.example/sps/api/Firebase/Register", firebaseTokenWeb);
 
-                if ((int)firebaseRegistration.StatusCode == 200)
+                if (firebaseRegistration.StatusCode == HttpStatusCode.OK)
                 {
                     serverGuid = firebaseRegistration.Data;
                 }

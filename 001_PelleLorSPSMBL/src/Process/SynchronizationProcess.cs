@@ -8,6 +8,7 @@ using PelleLor.SPS.MBL.XamarinFramework.RestServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 
@@ -22,14 +23,14 @@ namespace PelleLor.SPS.MBL.Process
         private readonly ApiExecutor _apiExecutor;
         private readonly ISyncMaintenanceListComponent _syncMaintenanceListComponent;
         private readonly ISyncAssessmentComponent _syncAssessmentComponent;
-        private readonly IAssessmentPlanComponent _assessmentPlanCompoment;
+        private readonly IAssessmentPlanComponent _assessmentPlanComponent;
 
         public SynchronizationProcess()
         {
             _apiExecutor = new ApiExecutor(App.AccessToken, "application/json");
             _syncMaintenanceListComponent = new SyncMaintenanceListComponent(App.UnitOfWork);
             _syncAssessmentComponent = new SyncAssessmentComponent(App.UnitOfWork);
-            _assessmentPlanCompoment = new AssessmentPlanComponent(App.UnitOfWork);
+            _assessmentPlanComponent = new AssessmentPlanComponent(App.UnitOfWork);
         }
 
         public async Task<KeyValuePair<DateTime?, int>> GetWebLastModifiedDateAndStatusByScheduleId(string scheduleId)
@@ -45,11 +46,11 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<KeyValuePair<DateTime?, int>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetLastModifiedDateAndStatusByScheduleId" + qString);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 result = response.Data;
             }
-            else if ((int)response.StatusCode != 404)
+            else if (response.StatusCode != HttpStatusCode.NotFound)
             {
                 throw new Exception($"{response.StatusCode} : {response.Description}");
             }
@@ -70,7 +71,7 @@ namespace PelleLor.SPS.MBL.Process
         {
             await _apiExecutor.ValidateAccessToken();
 
-            var myAssessments = _assessmentPlanCompoment.GetAllPendingAssessments();
+            var myAssessments = _assessmentPlanComponent.GetAllPendingAssessments();
             var listExcludedMaintenanceListInstanceId = myAssessments.Where(x => !string.IsNullOrEmpty(x.MaintenanceListInstance_Id)).Select(x => x.MaintenanceListInstance_Id).ToList();
             var listPlanId = myAssessments.Select(x => x.Id).ToList();
             // With no plan Id the full sync endpoint is used; a plan Id selects the by-plan
@@ -85,34 +86,34 @@ namespace PelleLor.SPS.MBL.Process
         {
             // Maintenance lists are stored before assessments, and references are updated last,
             // once both sets are stored locally.
-            Dictionary<string, string> test = await GetAssessmentAndAdminLists(listExcludedMaintenanceListInstanceId, listPlanId, isExcluded);
-            await _syncMaintenanceListComponent.AddAssessmentMaintenanceLists(test, listExcludedMaintenanceListInstanceId);
+            Dictionary<string, string> lists = await GetAssessmentAndAdminLists(listExcludedMaintenanceListInstanceId, listPlanId, isExcluded);
+            await _syncMaintenanceListComponent.AddAssessmentMaintenanceLists(lists, listExcludedMaintenanceListInstanceId);
             if (isExcluded)
-                await _syncAssessmentComponent.AddAssessments(test, listPlanId, App.UserId);
+                await _syncAssessmentComponent.AddAssessments(lists, listPlanId, App.UserId);
             else
-                await _syncAssessmentComponent.ReplaceAssessments(test, listPlanId.Single());
+                await _syncAssessmentComponent.ReplaceAssessments(lists, listPlanId.Single());
             _syncAssessmentComponent.UpdateAssessmentReferences();
         }
 
         public async Task SyncMaintenanceLists(List<string> listExcludedMaintenanceListInstanceId)
         {
-            Dictionary<string, string> test = await GetAssessmentMaintenanceLists(listExcludedMaintenanceListInstanceId);
+            Dictionary<string, string> lists = await GetAssessmentMaintenanceLists(listExcludedMaintenanceListInstanceId);
 
-            await _syncMaintenanceListComponent.AddAssessmentMaintenanceLists(test, listExcludedMaintenanceListInstanceId);
+            await _syncMaintenanceListComponent.AddAssessmentMaintenanceLists(lists, listExcludedMaintenanceListInstanceId);
         }
 
         public async Task SyncMyPendingAssessments(List<string> listPlanId)
         {
-            Dictionary<string, string> test = await GetMyPendingAssessments(listPlanId);
-            await _syncAssessmentComponent.AddAssessments(test, listPlanId, App.UserId);
+            Dictionary<string, string> lists = await GetMyPendingAssessments(listPlanId);
+            await _syncAssessmentComponent.AddAssessments(lists, listPlanId, App.UserId);
         }
 
         public async Task SyncMyPendingAssessmentByPlanId(string planId)
         {
-            Dictionary<string, string> test = await GetMyPendingAssessmentByPlanId(planId);
+            Dictionary<string, string> lists = await GetMyPendingAssessmentByPlanId(planId);
             // Replace rather than add, so the local copy of this plan is overwritten by the
             // server's.
-            await _syncAssessmentComponent.ReplaceAssessments(test, planId);
+            await _syncAssessmentComponent.ReplaceAssessments(lists, planId);
         }
 
         public async Task<int> SyncAssessmentToWeb(AssessmentPlan assessmentPlan)
@@ -121,7 +122,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<int>(HttpMethods.Post, "https://assessment-api.example/sps/api/Synchronization/SyncAssessment", assessmentPlan);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 result = response.Data;
             }
@@ -144,7 +145,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<int>(HttpMethods.Post, "https://assessment-api.example/sps/api/Synchronization/SyncAssessmentHalfway", assessmentPlan);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 result = response.Data;
             }
@@ -171,16 +172,16 @@ namespace PelleLor.SPS.MBL.Process
                 listQueryString.Add(new KeyValuePair<string, string>("listPlanId", item));
             }
 
-            foreach (string server in listExcludedMaintenanceListInstanceId)
+            foreach (string instanceId in listExcludedMaintenanceListInstanceId)
             {
-                listQueryString.Add(new KeyValuePair<string, string>("listExcludedMaintenanceListInstanceId", server));
+                listQueryString.Add(new KeyValuePair<string, string>("listExcludedMaintenanceListInstanceId", instanceId));
             }
 
             string qString = listQueryString.ToQueryString();
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/" + url + qString);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -190,16 +191,16 @@ namespace PelleLor.SPS.MBL.Process
         {
             var listQueryString = new List<KeyValuePair<string, string>>();
 
-            foreach (string server in listExcludedMaintenanceListInstanceId)
+            foreach (string instanceId in listExcludedMaintenanceListInstanceId)
             {
-                listQueryString.Add(new KeyValuePair<string, string>("listExcludedMaintenanceListInstanceId", server));
+                listQueryString.Add(new KeyValuePair<string, string>("listExcludedMaintenanceListInstanceId", instanceId));
             }
 
             string qString = listQueryString.ToQueryString();
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetAssessmentMaintenanceListsForMobile" + qString);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -218,7 +219,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetMyPendingAssessments" + qString);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");
@@ -235,7 +236,7 @@ namespace PelleLor.SPS.MBL.Process
 
             var response = await _apiExecutor.ExecuteRequest<Dictionary<string, string>>(HttpMethods.Get, "https://assessment-api.example/sps/api/Synchronization/GetMyPendingAssessmentByPlanId" + qString);
 
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == HttpStatusCode.OK)
                 return response.Data;
 
             throw new Exception($"{response.StatusCode} : {response.Description}");

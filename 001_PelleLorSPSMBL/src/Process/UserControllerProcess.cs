@@ -5,6 +5,7 @@ using PelleLor.SPS.MBL.XamarinFramework.Entities;
 using PelleLor.SPS.MBL.XamarinFramework.Exceptions;
 using PelleLor.SPS.MBL.XamarinFramework.RestServices;
 using System;
+using System.Net;
 using System.Threading.Tasks;
 
 namespace PelleLor.SPS.MBL.Process
@@ -22,11 +23,11 @@ namespace PelleLor.SPS.MBL.Process
 
             // 404 means the account was not found and is raised as RecordNotFoundException so the
             // UI can show its message; any other non-200 is a general failure.
-            if ((int)forgotPasswordPost.StatusCode == 404)
+            if (forgotPasswordPost.StatusCode == HttpStatusCode.NotFound)
             {
                 throw new RecordNotFoundException();
             }
-            else if ((int)forgotPasswordPost.StatusCode != 200)
+            else if (forgotPasswordPost.StatusCode != HttpStatusCode.OK)
             {
                 throw new Exception($"UserControllerProcess - ForgotPasswordAsync: {forgotPasswordPost.Description}");
             }
@@ -42,16 +43,16 @@ namespace PelleLor.SPS.MBL.Process
             AuthResultViewModel authResult = null;
             ApiExecutor apiExecutor = new ApiExecutor(App.AccessToken, "application/json");
 
-            IHttpClientResponse<XamarinFramework.Entities.AuthResult> AuthorizationResult = await apiExecutor.ExecuteRequest<XamarinFramework.Entities.AuthResult>(HttpMethods.Post,
+            IHttpClientResponse<XamarinFramework.Entities.AuthResult> changePasswordResponse = await apiExecutor.ExecuteRequest<XamarinFramework.Entities.AuthResult>(HttpMethods.Post,
                 "https://assessment-api.example/sps/api/Account/ChangeUserPassword", userModel);
 
-            if ((int)AuthorizationResult.StatusCode == 200)
+            if (changePasswordResponse.StatusCode == HttpStatusCode.OK)
             {
                 authResult = new AuthResultViewModel()
                 {
-                    Succeeded = AuthorizationResult.Data.Succeeded,
-                    Errors = AuthorizationResult.Data.Errors,
-                    UserId = AuthorizationResult.Data.UserId
+                    Succeeded = changePasswordResponse.Data.Succeeded,
+                    Errors = changePasswordResponse.Data.Errors,
+                    UserId = changePasswordResponse.Data.UserId
                 };
             }
 

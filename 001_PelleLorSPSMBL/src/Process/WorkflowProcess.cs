@@ -33,15 +33,13 @@ namespace PelleLor.SPS.MBL.Process
 
 			List<KeyValuePair<string, string>> items = new List<KeyValuePair<string, string>>();
 			// Page size is fixed at 10 rows per request.
-			items.Add(new KeyValuePair<string, string>("pageSize", (10).ToString()));
+			items.Add(new KeyValuePair<string, string>("pageSize", App.PageSize.ToString()));
 			items.Add(new KeyValuePair<string, string>("currentPage", currentPage.ToString()));
 			string queryString = items.ToQueryString(true);
 
-			var responseTask = this._apiExecutor.ExecuteRequest<PagingHelper<PendingTaskModel>>(
+			var response = await this._apiExecutor.ExecuteRequest<PagingHelper<PendingTaskModel>>(
 				HttpMethods.Get,
 				$"https://sps-api.example/sps/api/Workflow/MyPendingTask{queryString}");
-
-			var response = await responseTask;
 
 			if (response.StatusCode == HttpStatusCode.OK)
 			{
