@@ -1,5 +1,6 @@
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.ViewModels.Assessment;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using System;
 using System.IO;
@@ -23,12 +24,12 @@ namespace PelleLor.SPS.MBL.Helpers
                 // The name is the clause id, an underscore, then UTC time as day, month, two-digit
                 // year, hour, minute, second and millisecond. Millisecond precision keeps two
                 // photos stored for one clause from sharing a name.
-                string serverFileName = assessmentClauseId + "_" + DateTime.UtcNow.ToString("ddMMyyHHmmssfff");
-                assessmentClauseImage.MobileImageName = serverFileName;
-                string storeImageToLocalNewPath = ImageHelper.StoreImageToLocal(imageByteData, serverFileName, extension, false, true);
+                string mobileImageName = assessmentClauseId + "_" + DateTime.UtcNow.ToString("ddMMyyHHmmssfff");
+                assessmentClauseImage.MobileImageName = mobileImageName;
+                string storedImagePath = ImageHelper.StoreImageToLocal(imageByteData, mobileImageName, extension, false, true);
                 // Only the file name is kept, not the full path. BuildAssessmentDetailForWeb joins
                 // it back onto the storage path.
-                assessmentClauseImage.MobileImagePath = Path.GetFileName(storeImageToLocalNewPath);
+                assessmentClauseImage.MobileImagePath = Path.GetFileName(storedImagePath);
 
                 // Temp-folder originals are deleted only after the copy is stored.
                 if (selectedImageViewModel.IsFromTempFolder)
@@ -64,8 +65,8 @@ namespace PelleLor.SPS.MBL.Helpers
                                     {
                                         p.ImageName = p.MobileImageName;
                                     }
-                                    // Images with Status 3 get no bytes or extension loaded.
-                                    if (p.Status != 3)
+                                    // Deleted images get no bytes or extension loaded.
+                                    if (p.Status != (int)AssessmentClauseImageStatus.Deleted)
                                     {
                                         var extension = Path.GetExtension(p.MobileImagePath);
                                         p.OriginalImage = ImageHelper.GetByteArrayForImage(Path.Combine(imageStoragePath, p.MobileImagePath));

@@ -1,3 +1,4 @@
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Extensions;
 using MvvmHelpers;
 using System;
@@ -15,25 +16,25 @@ namespace PelleLor.SPS.MBL.Models.Assessments
 			{
 				_status = value;
 
-				// Statuses other than 1, 2 and 3 leave the previous colours and action unchanged,
+				// Statuses other than New, Completed and Not Assessed leave the previous colours and action unchanged,
 				// and they are unset before the first assignment.
-				if (_status == 1)
+				if (_status == (int)AssessmentCriteriaStatus.New)
 				{
 					_statusColor = Color.DarkOrange;
 					_action = "Not Assessed";
 					_buttonBgColor = Xamarin.Forms.Color.FromHex("#5771B3");
 					_buttonTxtColor = Color.White;
 				}
-				else if (_status == 2)
+				else if (_status == (int)AssessmentCriteriaStatus.Completed)
 				{
 					_statusColor = Color.Green;
-					// Status 2 shows the same action and button as status 1 and differs only in
+					// Completed shows the same action and button as New and differs only in
 					// its status colour.
 					_action = "Not Assessed";
 					_buttonBgColor = Xamarin.Forms.Color.FromHex("#5771B3");
 					_buttonTxtColor = Color.White;
 				}
-				else if (_status == 3)
+				else if (_status == (int)AssessmentCriteriaStatus.NotAssessed)
 				{
 					_statusColor = Color.Gray;
 					_action = "Re-Assess";

@@ -1,3 +1,4 @@
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Extensions;
 using MvvmHelpers;
 using System;
@@ -17,11 +18,11 @@ namespace PelleLor.SPS.MBL.Models.Assessments
 
 				// Other status values keep the previous colour, or the default Color before the
 				// first assignment.
-				if (_status == 1)
+				if (_status == (int)AssessmentSamplingStatus.Pending)
 				{
 					_statusColor = Color.DarkOrange;
 				}
-				else if (_status == 2)
+				else if (_status == (int)AssessmentSamplingStatus.Completed)
 				{
 					_statusColor = Color.Green;
 				}

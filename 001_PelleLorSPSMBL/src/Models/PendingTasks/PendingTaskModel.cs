@@ -1,4 +1,5 @@
 using PelleLor.SPS.MBL.Repository.Entities;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Extensions;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using MvvmHelpers;
@@ -40,17 +41,17 @@ namespace PelleLor.SPS.MBL.Models.PendingTasks
             set {
                 _status = value;
 
-                // Only statuses 2 and 11 can sync; every other value, including 12 and unknown
-                // codes, shows "Removed" and cannot sync.
+                // Only PendingAssessment and PendingUpload can sync; every other value, including
+                // Removed and unknown codes, shows "Removed" and cannot sync.
                 switch(_status)
                 {
-                    case 11: _statusColor = Xamarin.Forms.Color.FromHex("#3BAF4A"); break;
-                    case 2: _statusColor = Xamarin.Forms.Color.FromHex("#FE812A"); break;
-                    case 12: _statusColor = Xamarin.Forms.Color.FromHex("#d50000"); break;
+                    case (int)AssessmentPlanStatus.PendingUpload: _statusColor = Xamarin.Forms.Color.FromHex("#3BAF4A"); break;
+                    case (int)AssessmentPlanStatus.PendingAssessment: _statusColor = Xamarin.Forms.Color.FromHex("#FE812A"); break;
+                    case (int)AssessmentPlanStatus.Removed: _statusColor = Xamarin.Forms.Color.FromHex("#d50000"); break;
                     default: _statusColor = Xamarin.Forms.Color.Black; break;
                 }
 
-				if (_status.MatchAny(new int[] { 2, 11 }))
+				if (_status.MatchAny((int)AssessmentPlanStatus.PendingAssessment, (int)AssessmentPlanStatus.PendingUpload))
 				{
 					_action = "Sync";
 					_backgroundColor = Xamarin.Forms.Color.FromHex("#5771B3");
