@@ -10,9 +10,9 @@ namespace PelleLor.SPS.MBL.Controls
         }
 
         public void ThisTabButtonClicked(object s, EventArgs e) {
-		    var vpbt = validParentBetterTabs();
-		    if (vpbt == null) return;
-		    vpbt.SelectedTabButton = this;
+		    var parentTabs = validParentBetterTabs();
+		    if (parentTabs == null) return;
+		    parentTabs.SelectedTabButton = this;
 	    }
 
 	    /// <summary>

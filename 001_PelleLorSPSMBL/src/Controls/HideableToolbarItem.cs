@@ -43,8 +43,6 @@ namespace PelleLor.SPS.MBL.Controls
         {
             var ctrl = bindable as HideableToolbarItem;
 
-            var imgSource = new FileImageSource { File = ctrl.IconSrc };
-
             ctrl.Icon = ctrl.IconSrc;
 
             // Without a parent page, only the icon is updated.

@@ -99,16 +99,16 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 StatusFrame.HorizontalOptions = LayoutOptions.End;
                 StatusFrame.HasShadow = false;
 
-                Label RemarkLabel = new Label()
+                Label StatusLabel = new Label()
                 {
                     BindingContext = x
                 };
-                RemarkLabel.SetBinding(Label.TextProperty, "StatusString");
-                RemarkLabel.TextColor = Color.White;
-                RemarkLabel.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
-                RemarkLabel.FontAttributes = FontAttributes.Bold;
+                StatusLabel.SetBinding(Label.TextProperty, "StatusString");
+                StatusLabel.TextColor = Color.White;
+                StatusLabel.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+                StatusLabel.FontAttributes = FontAttributes.Bold;
 
-                StatusFrame.Content = RemarkLabel;
+                StatusFrame.Content = StatusLabel;
                 SrcStckLayout.Children.Add(StatusFrame);
 
                 Label ClsTitle = new Label()
@@ -206,7 +206,7 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
 
                 // Yes, No and N/A share the first three equal star columns. The fourth Auto column
                 // holds no child, so it measures to zero width.
-                Grid SrcGrid2 = new Grid
+                Grid AuditActionGrid = new Grid
                 {
                     ColumnSpacing = 0,
                     ColumnDefinitions =
@@ -320,10 +320,10 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                 NAStackLayout.Children.Add(NAIcon);
                 NAStackLayout.Children.Add(NALbl);
 
-                SrcGrid2.Children.Add(YesStackLayout, 0, 0);
-                SrcGrid2.Children.Add(NoStackLayout, 1, 0);
-                SrcGrid2.Children.Add(NAStackLayout, 2, 0);
-                SrcStckLayout.Children.Add(SrcGrid2);
+                AuditActionGrid.Children.Add(YesStackLayout, 0, 0);
+                AuditActionGrid.Children.Add(NoStackLayout, 1, 0);
+                AuditActionGrid.Children.Add(NAStackLayout, 2, 0);
+                SrcStckLayout.Children.Add(AuditActionGrid);
 
                 Label FindingsTitleLbl = new Label()
                 {
@@ -333,16 +333,16 @@ namespace PelleLor.SPS.MBL.Views.AssessmentPlan
                     Margin = new Thickness(0, 10, 0, 0)
                 };
 
-                Label RemarksValLbl = new Label
+                Label FindingsValLbl = new Label
                 {
                     BindingContext = x,
                     TextColor = Color.Black,
                 }; 
-                RemarksValLbl.SetBinding(Label.TextProperty, "Findings");
-                RemarksValLbl.SetBinding(VisualElement.IsVisibleProperty, new Binding { Source = x, Path = "Findings", Converter = new XamarinFramework.Validations.HasErrorConverter() });
+                FindingsValLbl.SetBinding(Label.TextProperty, "Findings");
+                FindingsValLbl.SetBinding(VisualElement.IsVisibleProperty, new Binding { Source = x, Path = "Findings", Converter = new XamarinFramework.Validations.HasErrorConverter() });
 
                 SrcStckLayout.Children.Add(FindingsTitleLbl);               
-                SrcStckLayout.Children.Add(RemarksValLbl);
+                SrcStckLayout.Children.Add(FindingsValLbl);
 
                 StackLayout findingBtnStackLayout = new Xamarin.Forms.StackLayout() { Spacing = 2 };
 

@@ -46,7 +46,7 @@ namespace PelleLor.SPS.MBL.Views.Shared
 
 		public const string RedColor = "#d50000";
         public const string BlueColor = "#5771B3";
-		public const string ShinnyBlueColor = "#1B5CFF";
+		public const string ShinyBlueColor = "#1B5CFF";
 		public const string OrangeColor = "#FE812A";
 		public const string GreenColor = "#3BAF4A";
 		public const string GrayColor = "#e5e5e5";
@@ -127,7 +127,7 @@ namespace PelleLor.SPS.MBL.Views.Shared
 					if (!string.IsNullOrWhiteSpace(AccessToken) && !string.IsNullOrWhiteSpace(FirebaseToken))
 					{
 						var firebaseProcess = new FirebaseProcess();
-						Task<Guid> t = Task.Run(async () => {
+						Task.Run(async () => {
 							return await firebaseProcess.RegisterFirebaseToken(UserId, FirebaseToken);
 						});
 					}
