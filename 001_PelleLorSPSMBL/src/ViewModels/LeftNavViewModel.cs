@@ -44,7 +44,7 @@ namespace PelleLor.SPS.MBL.ViewModels
             }
             else if (selected.Id.ToLower() == "pendingtask")
             {
-                // Passing null with NavigationSetPage resets to the default page instead of
+                // Passing null with PopToRootAsync resets to the default page instead of
                 // pushing a new one.
                 await App.NavigatePage(NavigationMethod.PopToRootAsync, null);
             }

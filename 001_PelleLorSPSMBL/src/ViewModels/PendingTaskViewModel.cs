@@ -187,21 +187,21 @@ namespace PelleLor.SPS.MBL.ViewModels
             // A fresh load always restarts at page 1 so that load more continues from the first
             // page.
             _currentPage = 1;
-            var assessmentPlan = _assessmentPlanComponent.GetMyPendingTask(_currentPage, 10, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
+            var pagedPendingTasks = _assessmentPlanComponent.GetMyPendingTask(_currentPage, App.PageSize, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
 
             
 
             // A null result counts as no pages and no rows, and shows an empty list.
-            _pageCount = assessmentPlan?.PageCount ?? 0;
-            TotalRows = assessmentPlan?.RowCount ?? 0;
+            _pageCount = pagedPendingTasks?.PageCount ?? 0;
+            TotalRows = pagedPendingTasks?.RowCount ?? 0;
 
-            if (assessmentPlan == null)
+            if (pagedPendingTasks == null)
             {
                 _listPendingTasks.ReplaceRange(new List<PendingTaskModel>());
                 return;
             }
 
-            _listPendingTasks.ReplaceRange(assessmentPlan.Results);
+            _listPendingTasks.ReplaceRange(pagedPendingTasks.Results);
         }
 
         /// <summary>
@@ -211,13 +211,13 @@ namespace PelleLor.SPS.MBL.ViewModels
         {
             // The page number is advanced only once the next page is fetched, so a failed fetch
             // is tried again by the next load more. A null result keeps the counts.
-            var assessmentPlan = _assessmentPlanComponent.GetMyPendingTask(_currentPage + 1, 10, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
+            var pagedPendingTasks = _assessmentPlanComponent.GetMyPendingTask(_currentPage + 1, App.PageSize, App.UserId).MapTo<AssessmentPlan, PendingTaskModel>(true);
             _currentPage += 1;
-            _pageCount = assessmentPlan?.PageCount ?? _pageCount;
-            TotalRows = assessmentPlan?.RowCount ?? TotalRows;
+            _pageCount = pagedPendingTasks?.PageCount ?? _pageCount;
+            TotalRows = pagedPendingTasks?.RowCount ?? TotalRows;
 
-            if (assessmentPlan != null)
-                _listPendingTasks.AddRange(assessmentPlan.Results);
+            if (pagedPendingTasks != null)
+                _listPendingTasks.AddRange(pagedPendingTasks.Results);
         }
 
         private bool CanExecuteRefreshCommand()
@@ -312,12 +312,12 @@ namespace PelleLor.SPS.MBL.ViewModels
                     var model = (PendingTaskModel)sender;
 
                     var webVersion = await this._syncProcess.GetWebLastModifiedDateAndStatusByScheduleId(model.AssessmentSchedule_Id.ToString());
-                    // Web statuses 2 and 11 keep the assessment; any other status marks it removed
-                    // locally and sets the status to 12.
-                    if (!webVersion.Value.MatchAny(new[] { 2, 11 }))
+                    // Web statuses PendingAssessment and PendingUpload keep the assessment; any other
+                    // status marks it removed locally and sets the status to Removed.
+                    if (!webVersion.Value.MatchAny((int)AssessmentPlanStatus.PendingAssessment, (int)AssessmentPlanStatus.PendingUpload))
                     {
                         _assessmentPlanComponent.UpdateAssessmentToRemoved(model.Id);
-                        model.Status = 12;
+                        model.Status = (int)AssessmentPlanStatus.Removed;
                     }
 
                     // CanSync is read after the status may have been changed above, so a removed
@@ -407,14 +407,15 @@ namespace PelleLor.SPS.MBL.ViewModels
 
                                 var result = await this._syncProcess.SyncAssessmentToWeb(assessmentPlan);
 
-                                // Result 1 means uploaded, after which the local copy is removed;
-                                // 3 means the web copy is newer; anything else counts as failed.
-                                if (result == 1)
+                                // Success means uploaded, after which the local copy is removed;
+                                // WebHasLatest means the web copy is newer; anything else counts as
+                                // failed.
+                                if (result == (int)SynchronizationStatus.Success)
                                 {
                                     success.Add(assessmentPlan.InternalReferenceNo);
                                     _syncAssessmentComponent.RemoveSubmittedAssessment(assessmentPlan.Id);
                                 }
-                                else if (result == 3)
+                                else if (result == (int)SynchronizationStatus.WebHasLatest)
                                 {
                                     webHasLatest.Add(assessmentPlan.InternalReferenceNo);
                                 }

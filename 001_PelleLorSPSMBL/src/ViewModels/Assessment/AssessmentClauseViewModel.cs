@@ -3,6 +3,7 @@ using PelleLor.SPS.MBL.Business.AssessmentSamplings;
 using PelleLor.SPS.MBL.Repository.Entities;
 using PelleLor.SPS.MBL.Views.AssessmentPlan;
 using PelleLor.SPS.MBL.Views.Shared;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Helpers;
 using Rg.Plugins.Popup.Extensions;
 using System;
@@ -104,31 +105,31 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         /// Fills an existing ClauseViewModel when one is passed, so Refresh can update a row in
         /// place without replacing the collection the ListView is bound to.
         /// </summary>
-        private ClauseViewModel ConvertToModelSingle(string documentStoragePath, AssessmentClause x, ClauseViewModel clauseViewModel = null)
+        private ClauseViewModel ConvertToModelSingle(string documentStoragePath, AssessmentClause assessmentClause, ClauseViewModel clauseViewModel = null)
         {
             if (clauseViewModel == null)
             {
                 clauseViewModel = new ClauseViewModel(this);
             }
 
-            clauseViewModel.Id = x.Id;
-            clauseViewModel.Clause_Title = x.Title;
-            clauseViewModel.Clause_Order = x.Clause_Order;
-            clauseViewModel.Status = x.Status;
-            clauseViewModel.Findings = x.Findings;
-            clauseViewModel.AuditActionYes = x.AuditActionYes;
-            clauseViewModel.AuditActionNo = x.AuditActionNo;
-            clauseViewModel.AuditActionNotAvailable = x.AuditActionNotAvailable;
+            clauseViewModel.Id = assessmentClause.Id;
+            clauseViewModel.Clause_Title = assessmentClause.Title;
+            clauseViewModel.Clause_Order = assessmentClause.Clause_Order;
+            clauseViewModel.Status = assessmentClause.Status;
+            clauseViewModel.Findings = assessmentClause.Findings;
+            clauseViewModel.AuditActionYes = assessmentClause.AuditActionYes;
+            clauseViewModel.AuditActionNo = assessmentClause.AuditActionNo;
+            clauseViewModel.AuditActionNotAvailable = assessmentClause.AuditActionNotAvailable;
             // A stored No (AuditActionNo == 1) marks findings as mandatory when the row is rebuilt
             // from the database.
-            clauseViewModel.MandatoryFinding = x.AuditActionNo == 1;
+            clauseViewModel.MandatoryFinding = assessmentClause.AuditActionNo == 1;
             // Throws if AssessmentClauseImage is null; unlike VisualInspections and References it
             // has no null check here.
-            clauseViewModel.ClauseImageCount = x.AssessmentClauseImage.Count;
+            clauseViewModel.ClauseImageCount = assessmentClause.AssessmentClauseImage.Count;
             // Names are sorted so the joined text is stable, e.g. "Roof, Drain" becomes "Drain,
             // Roof".
-            clauseViewModel.VisualInspections = x.VisualInspections == null ? string.Empty : string.Join(", ", x.VisualInspections.OrderBy(y => y.VisualInspectionName).Select(p => p.VisualInspectionName));
-            clauseViewModel.References = x.References != null ? new ObservableCollection<ClauseReferenceViewModel>(x.References
+            clauseViewModel.VisualInspections = assessmentClause.VisualInspections == null ? string.Empty : string.Join(", ", assessmentClause.VisualInspections.OrderBy(y => y.VisualInspectionName).Select(p => p.VisualInspectionName));
+            clauseViewModel.References = assessmentClause.References != null ? new ObservableCollection<ClauseReferenceViewModel>(assessmentClause.References
                 .Select(y =>
                 {
                     var model = new ClauseReferenceViewModel();
@@ -215,8 +216,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             // tapping an active button repeatedly does nothing.
             if (clause.AuditActionYes != 1)
             {
-                //value: 1- Yes, 2- No, 3 - No (Finding Required), 4 - Not Available
-                int auditAction = 1;
+                int auditAction = (int)AuditActionOption.Yes;
                 clause.MandatoryFinding = false;
                 _assessmentClauseComponent.UpdateAssessmentClauseAuditAction(clause.Id, auditAction);
                 _assessmentSamplingComponent.UpdateSamplingStatus(_assessmentSamplingId);
@@ -244,8 +244,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
             if (clause.AuditActionNo != 1)
             {
-                //value: 1- Yes, 2- No, 3 - No (Finding Required), 4 - Not Available
-                int auditAction = (string.IsNullOrEmpty(clause.Findings)) ? 3 : 2;
+                int auditAction = (string.IsNullOrEmpty(clause.Findings)) ? (int)AuditActionOption.NoWithoutFindings : (int)AuditActionOption.No;
                 _assessmentClauseComponent.UpdateAssessmentClauseAuditAction(clause.Id, auditAction);
 
                 // Set before the redirect because FindingsViewModel is built from
@@ -287,8 +286,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
             if (clause.AuditActionNotAvailable != 1)
             {
-                //value: 1- Yes, 2- No, 3 - No (Finding Required), 4 - Not Available
-                int auditAction = 4;
+                int auditAction = (int)AuditActionOption.NotAvailable;
                 clause.MandatoryFinding = false;
                 _assessmentClauseComponent.UpdateAssessmentClauseAuditAction(clause.Id, auditAction);
                 _assessmentSamplingComponent.UpdateSamplingStatus(_assessmentSamplingId);
@@ -370,36 +368,36 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
         /// <summary>
         /// Keeps exactly one of the Yes/No/NotAvailable flags at 1 so the row shows a single
-        /// choice. Status is 1 only for No while a finding is still required; every other action
-        /// gives 2.
+        /// choice. Status is Pending only for No while a finding is still required; every other
+        /// action gives Completed.
         /// </summary>
         private void UpdateAuditAction(ClauseViewModel clause, int auditAction)
         {
             switch (auditAction)
             {
-                case 1: //Yes 
+                case (int)AuditActionOption.Yes:
                     clause.AuditActionYes = 1;
                     clause.AuditActionNo = 0;
                     clause.AuditActionNotAvailable = 0;
-                    clause.Status = 2;
+                    clause.Status = (int)AssessmentClauseStatus.Completed;
                     break;
-                case 2: //No
+                case (int)AuditActionOption.No:
                     clause.AuditActionYes = 0;
                     clause.AuditActionNo = 1;
                     clause.AuditActionNotAvailable = 0;
-                    clause.Status = 2;
+                    clause.Status = (int)AssessmentClauseStatus.Completed;
                     break;
-                case 3: //No (Finding Required)
+                case (int)AuditActionOption.NoWithoutFindings:
                     clause.AuditActionYes = 0;
                     clause.AuditActionNo = 1;
                     clause.AuditActionNotAvailable = 0;
-                    clause.Status = 1;
+                    clause.Status = (int)AssessmentClauseStatus.Pending;
                     break;
-                case 4: //Not Available
+                case (int)AuditActionOption.NotAvailable:
                     clause.AuditActionYes = 0;
                     clause.AuditActionNo = 0;
                     clause.AuditActionNotAvailable = 1;
-                    clause.Status = 2;
+                    clause.Status = (int)AssessmentClauseStatus.Completed;
                     break;
                 default:
                     // Only 1 to 4 are valid; callers pass only these constants.
@@ -421,7 +419,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             }
             if (strList.Count() > 0)
             {
-                references = string.Format("{0}", string.Join(", ", strList));
+                references = string.Join(", ", strList);
             }
             return references;
         }

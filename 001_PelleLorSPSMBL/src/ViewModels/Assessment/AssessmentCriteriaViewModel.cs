@@ -188,7 +188,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         }
 
         /// <summary>
-        /// Criteria with status 3 cannot be opened; the reassess message below shows that status is
+        /// Not Assessed criteria cannot be opened; the reassess message below shows that status is
         /// the not-assessed state.
         /// </summary>
         private bool CanExecuteOnItemSelectedCommand(object sender)
@@ -197,7 +197,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             try
             {
                 CriteriaModel model = sender as CriteriaModel;
-                if (model !=null && model.Status == 3)
+                if (model !=null && model.Status == (int)AssessmentCriteriaStatus.NotAssessed)
                 {
                     blnRetVal = false;
                 }
@@ -224,9 +224,9 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     return;
                 }
                 string message = "Are you sure you do not want to assess the whole criteria(s)?";
-                // Status 3 means the criterion is already not assessed, so the question becomes
+                // NotAssessed means the criterion is already not assessed, so the question becomes
                 // whether to reassess it.
-                if (criteria.Status == 3)
+                if (criteria.Status == (int)AssessmentCriteriaStatus.NotAssessed)
                 {
                     message = "Are you sure you want to reassess the whole criteria(s)?";
                 }
@@ -234,8 +234,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 {
                     // The component works out the new status; it is written back to the bound
                     // model so the row updates without a reload.
-                    int status = _assessmentCriteriaComponent.UpdateAssessmentCriteriaStatus(criteria.Id);
-                    criteria.Status = status;
+                    criteria.Status = _assessmentCriteriaComponent.UpdateAssessmentCriteriaStatus(criteria.Id);
                     // Runs after the criterion change so the location status takes account of it.
                     _assessmentLocationComponent.UpdateLocationStatus(_assessmentLocationId);                    
                 }
@@ -249,7 +248,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             {
                 // Ids are compared ignoring case; if the criterion is no longer in the list, the
                 // list does not scroll.
-                var scrollToItem = (CriteriaModel)criteriaListView.ItemsSource.Cast<CriteriaModel>().ToList().Where(o => o.Id.Equals(this.SelectedAssessmentCriteriaId, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                var scrollToItem = criteriaListView.ItemsSource.Cast<CriteriaModel>().ToList().Where(o => o.Id.Equals(this.SelectedAssessmentCriteriaId, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 if (scrollToItem != null)
                 {
                     criteriaListView.ScrollTo(scrollToItem, Xamarin.Forms.ScrollToPosition.Start, true);

@@ -22,7 +22,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 {
     public class AssessmentDetailsViewModel : ValidatableBase
     {
-        #region Contructors
+        #region Constructors
 
         public AssessmentDetailsViewModel(string assessmentPlanId, string assessmentScheduleId)
         {
@@ -73,7 +73,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             var pdpRepLst = this._maintenanceListComponent.GetAllUsers();
             this.TSSReadingType = this._maintenanceListComponent.GetTSSReadingTypeDDL().ToList();
             if (tortelioLst != null)
-                this.TORTELIOLst = this.TORTELIOLst = tortelioLst.Select(x => new DropDownListItem() { Text = x.Name, Value = x.Id }).OrderBy(x => x.Text).ToList();
+                this.TORTELIOLst = tortelioLst.Select(x => new DropDownListItem() { Text = x.Name, Value = x.Id }).OrderBy(x => x.Text).ToList();
             if (pdpRepLst != null)
                 this.PDPRepLst = pdpRepLst.Select(x => new DropDownListItem() { Text = x.FullName, Value = x.Id }).OrderBy(x => x.Text).ToList();
         }
@@ -105,9 +105,9 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
             // The index is set only when the stored type matches an entry. Otherwise
             // SelectedTSSReadingType keeps the plan's value and the index stays at its default of
             // 0.
-            var dll = this.TSSReadingType.Where(x => x.Value == this.SelectedTSSReadingType);
-            if (dll.Count() > 0)
-                this.SelectedTSSReadingTypeIndex = this.TSSReadingType.IndexOf(dll.FirstOrDefault());
+            var matchingTypes = this.TSSReadingType.Where(x => x.Value == this.SelectedTSSReadingType);
+            if (matchingTypes.Count() > 0)
+                this.SelectedTSSReadingTypeIndex = this.TSSReadingType.IndexOf(matchingTypes.FirstOrDefault());
         }
 
         private void ConvertToModel(AssessmentSchedule assessmentSchedule)

@@ -212,7 +212,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                 return new Command(
                     async (sender) =>
                     {
-                        await SubmitAssesment(sender);
+                        await SubmitAssessment(sender);
                     });
             }
         }
@@ -222,7 +222,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         /// Completed. Offline, the plan is marked for later upload; online, it is sent to the web
         /// system and removed locally once the web system accepts it.
         /// </summary>
-        private async Task SubmitAssesment(object sender)
+        private async Task SubmitAssessment(object sender)
         {
             try
             {
@@ -261,11 +261,11 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
                             int syncResult = await _syncProcess.SyncAssessmentToWeb(assessmentPlan);
 
-                            // A result of 1 counts as success and is the only case where the local
-                            // copy is removed. A result of 3 means the web system no longer
+                            // Success is the only case where the local copy is removed.
+                            // WebHasLatest means the web system no longer
                             // expects this assessment. Any other value is shown as a failure, and
                             // the plan is kept.
-                            if (syncResult == 1)
+                            if (syncResult == (int)SynchronizationStatus.Success)
                             {
                                 _syncComponent.RemoveSubmittedAssessment(PlanId);
 
@@ -273,7 +273,7 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
                                 await App.NavigatePage(NavigationMethod.PopToRootAsync);
                             }
-                            else if (syncResult == 3)
+                            else if (syncResult == (int)SynchronizationStatus.WebHasLatest)
                             {
                                 await DialogBox.AlertAsync("Submit Assessment", "This assessment no longer pending your assessment. It may be submitted or cancelled through the Web application. Please pull down to refresh your pending tasks.", null, "OK");
                             }

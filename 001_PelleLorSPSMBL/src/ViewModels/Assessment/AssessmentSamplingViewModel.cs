@@ -197,18 +197,18 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         private void LoadSamplings()
         {
             this._currentPage = 1;
-            PagingHelper<SamplingModel> pagedCriterias = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, 10, _assessmentCriteriaId)
+            PagingHelper<SamplingModel> pagedSamplings = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, App.PageSize, _assessmentCriteriaId)
                 .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(deserializeUTC: true);
-            IList<SamplingModel> lstCriterias = pagedCriterias.Results;
-            this._pageCount = pagedCriterias.PageCount;
+            IList<SamplingModel> lstSamplings = pagedSamplings.Results;
+            this._pageCount = pagedSamplings.PageCount;
             // Written to the field, not the TotalRows property, so no change notification is
             // raised for it here.
-            this._totalRows = pagedCriterias.RowCount;
+            this._totalRows = pagedSamplings.RowCount;
             
             // A null page result clears the list instead of leaving stale rows.
-            if (lstCriterias == null) { lstCriterias = new List<SamplingModel>(); }
+            if (lstSamplings == null) { lstSamplings = new List<SamplingModel>(); }
 
-            this._listSamplings.ReplaceRange(lstCriterias);
+            this._listSamplings.ReplaceRange(lstSamplings);
         }
         /// <summary>
         /// Advances the page before fetching; with a page size of 10, page 3 holds rows 21 to 30.
@@ -216,15 +216,15 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         private void LoadMoreSamplings()
         {
             this._currentPage++;
-            PagingHelper<SamplingModel> pagedCriterias = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, 10, _assessmentCriteriaId)
+            PagingHelper<SamplingModel> pagedSamplings = _assessmentSamplingComponent.GetPagedSamplings(this._currentPage, App.PageSize, _assessmentCriteriaId)
                 .MapTo<Repository.Entities.AssessmentSampling, SamplingModel>(deserializeUTC: true);
-            this._pageCount = pagedCriterias.PageCount;
+            this._pageCount = pagedSamplings.PageCount;
             // Page and row counts are taken from the newest response, so rows added elsewhere
             // change when further loading stops.
-            this._totalRows = pagedCriterias.RowCount;
-            if (pagedCriterias.Results != null)
+            this._totalRows = pagedSamplings.RowCount;
+            if (pagedSamplings.Results != null)
             {
-                this._listSamplings.AddRange(pagedCriterias.Results, NotifyCollectionChangedAction.Add);
+                this._listSamplings.AddRange(pagedSamplings.Results, NotifyCollectionChangedAction.Add);
             }
         }
         private bool CanExecuteRefreshCommand()

@@ -63,8 +63,8 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
         private void LoadImages()
         {
-            IEnumerable<AssessmentClauseImage> assessmentClaseImageCollection = _assessmentClauseImageComponent.GetAssessmentClauseImage(_assessmentClauseId);
-            ConvertToModel(assessmentClaseImageCollection);
+            IEnumerable<AssessmentClauseImage> assessmentClauseImageCollection = _assessmentClauseImageComponent.GetAssessmentClauseImage(_assessmentClauseId);
+            ConvertToModel(assessmentClauseImageCollection);
         }
 
         private void ConvertToModel(IEnumerable<AssessmentClauseImage> images)

@@ -1,3 +1,4 @@
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Extensions;
 using MvvmHelpers;
 using System.Collections.ObjectModel;
@@ -302,17 +303,16 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
 
                 // The status text comes from the shared extension, but the colour is chosen here,
                 // so both must be updated together when a status code is added.
-                var statusString = StatusExtension.GetAssessmentClauseStatus(_status);
-                StatusString = statusString;
+                StatusString = StatusExtension.GetAssessmentClauseStatus(_status);
 
                 var statusColor = Color.White;
-                // Status 1 is orange and 2 is green; every other code, including 0, falls back to
-                // white.
-                if (_status == 1)
+                // Pending is orange and Completed is green; every other code, including 0, falls
+                // back to white.
+                if (_status == (int)AssessmentClauseStatus.Pending)
                 {
                     statusColor = Color.FromHex("#FE812A");
                 }
-                else if (_status == 2)
+                else if (_status == (int)AssessmentClauseStatus.Completed)
                 {
                     statusColor = Color.FromHex("#3BAF4A");
                 }

@@ -1,4 +1,5 @@
 using PelleLor.SPS.MBL.XamarinFramework.Entities.Extra.Interfaces;
+using PelleLor.SPS.MBL.XamarinFramework.Enums;
 using PelleLor.SPS.MBL.XamarinFramework.Extensions;
 using MvvmHelpers;
 using System;
@@ -32,15 +33,15 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         private Xamarin.Forms.Color _statusColor { get; set; }
         public Xamarin.Forms.Color StatusColor
         {
-            // Status 1 gives dark orange and 2 gives green. Any other status keeps the last colour
-            // cached in the field, which starts as the default Color.
+            // Pending gives dark orange and Completed gives green. Any other status keeps the last
+            // colour cached in the field, which starts as the default Color.
             get
             {
-                if (Status == 1)
+                if (Status == (int)AssessmentLocationStatus.Pending)
                 {
                     _statusColor = Xamarin.Forms.Color.DarkOrange;
                 }
-                else if (Status == 2)
+                else if (Status == (int)AssessmentLocationStatus.Completed)
                 {
                     _statusColor = Xamarin.Forms.Color.Green;
                 }

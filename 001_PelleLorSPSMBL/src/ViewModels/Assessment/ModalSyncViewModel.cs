@@ -28,9 +28,9 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
         private DateTime? _mobileLastModifiedDate;
         private int _webStatus;
         /// <summary>
-        /// The mobile status is fixed at 2 and is never read from the device.
+        /// The mobile status is fixed at PendingAssessment and is never read from the device.
         /// </summary>
-        private int _mobileStatus = 2;
+        private int _mobileStatus = (int)AssessmentPlanStatus.PendingAssessment;
         public string InternalReferenceNo { get; set; }
         public string WorkPackage { get; set; }
         public string AssessmentDateRange { get; set; }
@@ -209,16 +209,15 @@ namespace PelleLor.SPS.MBL.ViewModels.Assessment
                     AssessmentHelper.BuildAssessmentDetailForWeb(assessmentForSync);
                     var syncResult = await _syncProcess.SyncPartialAssessmentToWeb(assessmentForSync);
 
-                    // Result 1 means success, after which the pending entry is refreshed from the
-                    // web. Result 3 means the plan is no longer pending. Any other value is
-                    // treated as a failure.
-                    if (syncResult == 1)
+                    // On Success the pending entry is refreshed from the web. WebHasLatest means
+                    // the plan is no longer pending. Any other value is treated as a failure.
+                    if (syncResult == (int)SynchronizationStatus.Success)
                     {
                         await _syncProcess.SyncMyPendingAssessmentByPlanId(AssessmentPlanId);
 
                         await DialogBox.AlertAsync("Keep Mobile version", "The Mobile version of this assessment has been successfully synced to Web application.");
                     }
-                    else if (syncResult == 3)
+                    else if (syncResult == (int)SynchronizationStatus.WebHasLatest)
                     {
                         await DialogBox.AlertAsync("Keep Mobile version", "This assessment no longer pending your assessment. It may be submitted or cancelled through the Web application. Please pull down to refresh your pending tasks.");
                     }
